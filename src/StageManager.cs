@@ -1,0 +1,101 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.Localization.Settings;
+using UnityEngine.Localization.Tables;
+using UnityEngine.AddressableAssets;
+using UnityEngine.ResourceManagement.AsyncOperations;
+using UnityEngine.ResourceManagement.ResourceProviders;
+using UnityEngine.UI;
+using UnityEngine.Events;
+
+public class StageManager : MonoBehaviour
+{
+    [SerializeField] private List<Stage> stages;
+
+    [SerializeField] private Image duckLoading;
+    [SerializeField] private Image barLoading;
+    [SerializeField] private Transform duckEndPosition;
+
+    Vector3 duckStartPos;
+    Stage loadedStage = null;
+
+    string stageToLoad;
+
+    AsyncOperationHandle<SceneInstance> handle;
+
+    public string NextStage => stageToLoad;
+
+    private void Awake()
+    {
+        duckStartPos = duckLoading.transform.position;
+    }
+
+    private void Update()
+    {
+
+        if (handle.IsValid())
+        {
+            barLoading.fillAmount = handle.PercentComplete;
+            duckLoading.transform.position = Vector3.Lerp(duckStartPos, duckEndPosition.position, barLoading.fillAmount);
+        }
+    }
+
+    public void LoadStage(string stageID)
+    {
+        Stage stage = GetStage(stageID);
+        LoadStage(stage);
+    }
+    public void LoadStage(Stage baseStage)
+    {
+        Saves.instance.GetSave().stageID = baseStage.GetID();
+        StartCoroutine(LoadSceneAsync(baseStage));
+    }
+
+    System.Collections.IEnumerator LoadSceneAsync(Stage baseStage)
+    {
+        handle = Addressables.LoadSceneAsync(baseStage.GetScene(), UnityEngine.SceneManagement.LoadSceneMode.Single, true, 100);
+        yield return handle;
+
+        if (handle.Status == AsyncOperationStatus.Succeeded)
+        {
+            yield return handle.Result.ActivateAsync();
+        }
+    }
+    internal void SetNextStage(int stageIndex)
+    {
+        string stage = stages[stageIndex].GetID();
+        stageToLoad = stage;
+    }
+
+    public Stage GetStage(string stageID)
+    {
+        for (int i = 0; i < stages.Count; i++)
+        {
+            if (stages[i].GetID() == stageID)
+            {
+                return stages[i];
+            }
+        }
+
+        return null;
+    }
+
+    private int GetStageIndex(string stageID)
+    {
+        for (int i = 0; i < stages.Count; i++)
+        {
+            if (stages[i].GetID() == stageID)
+            {
+                return i;
+            }
+        }
+
+        return -1;
+    }
+
+    public IEnumerable<Stage> GetStages()
+    {
+        return stages;
+    }
+}
