@@ -1,0 +1,91 @@
+// Stand-in for Unity's input, screen, quality and cursor settings: state the host sets, read by the game.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow,
+        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+        RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
+        Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6
+    }
+
+    public static class Input
+    {
+        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>();
+        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+        static Vector3 mouse = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+
+        static Input() { EngineHost.Resetting += () => { down.Clear(); held.Clear(); axes.Clear(); mouse = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f); }; }
+
+        public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
+        public static bool GetKey(KeyCode key) { return down.Contains(key) || held.Contains(key); }
+        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
+        public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
+        public static Vector3 mousePosition { get { return mouse; } }
+
+        // host-side: a press is "down" for the next frame; HoldKey keeps GetKey true until released.
+        public static void PressKey(KeyCode key) { down.Add(key); }
+        public static void PressMouseButton(int button) { down.Add(KeyCode.Mouse0 + button); }
+        public static void HoldKey(KeyCode key, bool hold) { if (hold) held.Add(key); else held.Remove(key); }
+        // host-side: an axis value ("Mouse X", "Mouse Y", "Mouse ScrollWheel", ...) is this frame's movement.
+        public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
+        public static void SetMousePosition(Vector3 position) { mouse = position; }
+
+        internal static void EndFrame() { down.Clear(); axes.Clear(); }
+
+        internal static void DispatchMouseDown()
+        {
+            if (!GetMouseButtonDown(0)) return;
+            Camera cam = Camera.main;
+            RaycastHit hit;
+            if (cam != null && Physics.Raycast(cam.ScreenPointToRay(mouse), out hit))
+                hit.collider.gameObject.SendMessage("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
+        }
+    }
+
+    public struct Resolution
+    {
+        public int width, height, refreshRate;
+    }
+
+    public static class Screen
+    {
+        static readonly Resolution desktop = new Resolution { width = 1920, height = 1080, refreshRate = 60 };
+        public static int width = desktop.width, height = desktop.height;
+        public static bool fullScreen = true;
+
+        static Screen() { EngineHost.Resetting += () => { width = desktop.width; height = desktop.height; fullScreen = true; }; }
+
+        // Windowed, this is the desktop's mode; full screen, the mode set.
+        public static Resolution currentResolution { get { return fullScreen ? R(width, height) : desktop; } }
+        public static Resolution[] resolutions
+        {
+            get { return new[] { R(1280, 720), R(1600, 900), R(1920, 1080) }; }
+        }
+        static Resolution R(int w, int h) { return new Resolution { width = w, height = h, refreshRate = desktop.refreshRate }; }
+
+        public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; fullScreen = fullscreen; }
+    }
+
+    public static class QualitySettings
+    {
+        public static int vSyncCount = 1;
+        static QualitySettings() { EngineHost.Resetting += () => vSyncCount = 1; }
+    }
+
+    public enum CursorLockMode { None, Locked, Confined }
+
+    public static class Cursor
+    {
+        public static bool visible = true;
+        public static CursorLockMode lockState;
+        static Cursor() { EngineHost.Resetting += () => { visible = true; lockState = CursorLockMode.None; }; }
+    }
+}
