@@ -94,7 +94,7 @@ public class StageManager : MonoBehaviour
         return -1;
     }
 
-    public IEnumerable<Stage> GetStages()
+    public List<Stage> GetStages()
     {
         return stages;
     }

@@ -120,7 +120,7 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2), AllLayers = ~0;
-        static readonly Dictionary<(int, int), (Collider, Collider)> touching = new Dictionary<(int, int), (Collider, Collider)>();
+        static Dictionary<(int, int), (Collider, Collider)> touching = new Dictionary<(int, int), (Collider, Collider)>();
 
         static Physics() { EngineHost.Resetting += () => touching.Clear(); }
 
@@ -172,13 +172,10 @@ namespace UnityEngine
                     int ia = a.GetInstanceID(), ib = b.GetInstanceID();
                     now[ia < ib ? (ia, ib) : (ib, ia)] = (a, b);
                 }
-            List<(Collider, Collider)> entered = new List<(Collider, Collider)>(), exited = new List<(Collider, Collider)>();
-            foreach (var kv in now) if (!touching.ContainsKey(kv.Key)) entered.Add(kv.Value);
-            foreach (var kv in touching) if (!now.ContainsKey(kv.Key)) exited.Add(kv.Value);
-            touching.Clear();
-            foreach (var kv in now) touching[kv.Key] = kv.Value;
-            foreach (var p in exited) Notify("OnTriggerExit", p.Item1, p.Item2);
-            foreach (var p in entered) Notify("OnTriggerEnter", p.Item1, p.Item2);
+            Dictionary<(int, int), (Collider, Collider)> old = touching;
+            touching = now;
+            foreach (var kv in old) if (!now.ContainsKey(kv.Key)) Notify("OnTriggerExit", kv.Value.Item1, kv.Value.Item2);
+            foreach (var kv in now) if (!old.ContainsKey(kv.Key)) Notify("OnTriggerEnter", kv.Value.Item1, kv.Value.Item2);
         }
 
         static void Notify(string message, Collider a, Collider b) { Send(message, a, b); Send(message, b, a); }

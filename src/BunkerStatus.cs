@@ -1,0 +1,7 @@
+public enum BunkerStatus
+{
+    Invisible,
+    Entering,
+    Inside,
+    Exiting
+}

@@ -1,0 +1,6 @@
+public enum DLCs
+{
+    DLC1,
+    DLC2,
+    DLC3
+}

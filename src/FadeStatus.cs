@@ -1,0 +1,6 @@
+public enum FadeStatus
+{
+    Inactive,
+    FadeDown,
+    FadeUp
+}

@@ -1,0 +1,4 @@
+public interface ICrashable
+{
+    void OnCrash();
+}

@@ -1,0 +1,4 @@
+public interface IForceStayUp
+{
+    bool ForceStayUp { get; set; }
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Indexes Snowplow's sounds array.
+/// </summary>
+public enum SnowPlowSound
+{
+    Idle,
+    Start,
+    Stop,
+    Movement
+}

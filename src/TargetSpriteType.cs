@@ -1,0 +1,5 @@
+public enum TargetSpriteType
+{
+    Duck,
+    Flamingo
+}
