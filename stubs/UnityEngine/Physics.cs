@@ -66,7 +66,7 @@ namespace UnityEngine
     public class SpringJoint : Component
     {
         public Rigidbody connectedBody;
-        public float spring = 10f, damper = 0.2f;
+        public float spring = 10f;
     }
 
     public class Collider : Component
