@@ -1,5 +1,4 @@
 // Stand-in for Unity's input, screen, quality and cursor settings: state the host sets, read by the game.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine

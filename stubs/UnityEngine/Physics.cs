@@ -1,10 +1,9 @@
 // Stand-in for Unity's physics: plain integration, triggers by bounds overlap, no gravity, no collision response.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
 
     public class Rigidbody : Component
     {
