@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Popcorn machine: while popEnabled, it throws a copy of popcornPrefab from spawnPoint every
-/// popInterval seconds. Each copy is removed after popcornLifeTime seconds.
+/// popInterval seconds.
 /// </summary>
 public class PopcornPopper : MonoBehaviour
 {
@@ -16,7 +16,6 @@ public class PopcornPopper : MonoBehaviour
     [SerializeField] private float popInterval = 0.25f;
     [SerializeField] private float popForce = 2f;
     [SerializeField] private float popSpread = 0.5f;
-    [SerializeField] private float popcornLifeTime = 10f;
 
     private float popTimer;
 
@@ -36,7 +35,5 @@ public class PopcornPopper : MonoBehaviour
         Rigidbody rb = popcorn.GetComponent<Rigidbody>();
         if (rb)
             rb.AddForce((spawnPoint.forward + Random.onUnitSphere * popSpread) * popForce, ForceMode.Impulse);
-
-        Destroy(popcorn, popcornLifeTime);
     }
 }

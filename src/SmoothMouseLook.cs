@@ -2,15 +2,15 @@ using UnityEngine;
 
 /// <summary>
 /// Mouse look of the camera rig. The mouse turns the rig within the current view's limits, measured
-/// from the rotation last given to ForceRotation; the wheel moves the camera (camTarget) in and out
-/// between zoomMin and zoomMax. After IdleTimeToAutoCamera seconds without mouse input the
+/// from the rotation last given to ForceRotation; the wheel zooms the camera (camTarget's field of
+/// view) between zoomMin and zoomMax. After IdleTimeToAutoCamera seconds without mouse input the
 /// cinematic camera turns the rig slowly and moves through views and ducks by itself; any mouse
 /// input ends it and goes back to the ducks.
 /// </summary>
 public class SmoothMouseLook : MonoBehaviour
 {
     /// <summary>
-    /// The camera, a child of the rig. Its local z is minus the zoom.
+    /// The camera, a child of the rig. Its field of view is the zoom.
     /// </summary>
     public GameObject camTarget;
 
@@ -119,8 +119,8 @@ public class SmoothMouseLook : MonoBehaviour
 
         if (scroll != 0)
         {
-            // Scrolling up brings the camera closer.
-            SetZoom(-camTarget.transform.localPosition.z - scroll * zoomSpeed);
+            // Scrolling up narrows the view.
+            SetZoom(camTarget.GetComponent<Camera>().fieldOfView - scroll * zoomSpeed);
         }
 
         if (Fixed)
@@ -174,12 +174,11 @@ public class SmoothMouseLook : MonoBehaviour
     }
 
     /// <summary>
-    /// Places the camera zoom units behind the rig, zoom being clamped between zoomMin and zoomMax.
+    /// Sets the camera's field of view, clamped between zoomMin and zoomMax.
     /// </summary>
     public void SetZoom(float zoom)
     {
-        Vector3 position = camTarget.transform.localPosition;
-        camTarget.transform.localPosition = new Vector3(position.x, position.y, -Mathf.Clamp(zoom, zoomMin, zoomMax));
+        camTarget.GetComponent<Camera>().fieldOfView = Mathf.Clamp(zoom, zoomMin, zoomMax);
     }
 
     private static float ClampAngle(float angle, float min, float max)

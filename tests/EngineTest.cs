@@ -20,9 +20,11 @@ public abstract class EngineTest : IDisposable
         Debug.LogHandler = Log.Add;
     }
 
+    // An exception the engine caught in a script (a message, coroutine or Invoke) fails the test too.
     public void Dispose()
     {
         EngineHost.Reset();
+        Assert.DoesNotContain(Log, line => line.StartsWith("Exception:"));
         if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);
     }
 
