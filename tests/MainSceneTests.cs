@@ -53,7 +53,7 @@ public class MainSceneTests : EngineTest
     }
 
     // Runs until the next timed spawn has come in.
-    static void NextSpawn(PoolScene s)
+    static void NextSpawn()
     {
         int n = G.Ducks.Count;
         for (int i = 0; i < 6000 && G.Ducks.Count == n; i++) EngineHost.Step(0.1f);
@@ -100,15 +100,15 @@ public class MainSceneTests : EngineTest
         Assert.Equal(130f, Save(s).nextSpawnTime);
         Assert.False(AchievementsManager.IsDone(AchievementType.Collected_3));
 
-        NextSpawn(s);
+        NextSpawn();
         Assert.True(AchievementsManager.IsDone(AchievementType.Collected_3));
         Assert.Equal(140f, Save(s).nextSpawnTime);
-        NextSpawn(s);
+        NextSpawn();
         Assert.False(AchievementsManager.IsDone(AchievementType.Collected_All));
-        NextSpawn(s);
+        NextSpawn();
         Assert.True(AchievementsManager.IsDone(AchievementType.Collected_All));
         Assert.Equal(4, Save(s).inSceneDucks.Distinct().Count());
-        NextSpawn(s); // the fresh pool is empty now
+        NextSpawn(); // the fresh pool is empty now
         Assert.Equal(6, G.Ducks.Count);
         Assert.Equal(5, Save(s).inSceneDucks.Count);
         Assert.Equal(170f, Save(s).nextSpawnTime);
@@ -119,7 +119,7 @@ public class MainSceneTests : EngineTest
     public void LoadRespawnsSavedDucksApartReAddsSeasonalSetAndCapsInterval()
     {
         PoolScene s = Scene(false);
-        DuckSet seasonal = MakeSet(s, "SeasonalSet", "Season1");
+        DuckSet seasonal = MakeSet(s, "SeasonalSet", "Season1", "Season2");
         ((List<DuckSet>)EngineHost.Get(SetsManager.instance, "duckSets")).Add(seasonal);
         s.Saves.GetDucks().ducksFound.Add("Season1");
         s.Saves.GetDucks().Save();
@@ -133,6 +133,8 @@ public class MainSceneTests : EngineTest
 
         Assert.Contains(seasonal, SetsManager.instance.GetAddedSets());
         Assert.Contains("SeasonalSet", save.sets);
+        var pool = (Dictionary<string, AssetReference>)EngineHost.Get(G, "ducksToSpawn");
+        Assert.True(pool.ContainsKey("Season1") && !pool.ContainsKey("Season2")); // only found seasonal ducks
         EngineHost.Run(0.9f);
         Assert.Single(G.Ducks);
         EngineHost.Run(0.2f);
@@ -143,9 +145,9 @@ public class MainSceneTests : EngineTest
         Assert.Equal(2, save.inSceneDucks.Count);
         Assert.Equal(2, AchievementsManager.Collected_3.Value); // the seasonal duck does not count
 
-        NextSpawn(s);
+        NextSpawn();
         Assert.Equal(520f, save.nextSpawnTime);
-        NextSpawn(s);
+        NextSpawn();
         Assert.Equal(520f, save.nextSpawnTime);
         Assert.Equal(5, G.Ducks.Count);
     }
@@ -182,7 +184,7 @@ public class MainSceneTests : EngineTest
         EngineHost.Step();
 
         Assert.Equal(season.OrderBy(d => d.name), ((List<DuckManager>)EngineHost.Get(G, "seasonDucks")).OrderBy(d => d.name));
-        for (int i = 0; i < 12 && season.Any(d => !d.gameObject.activeSelf); i++) NextSpawn(s);
+        for (int i = 0; i < 12 && season.Any(d => !d.gameObject.activeSelf); i++) NextSpawn();
         Assert.All(season, d => Assert.True(G.Ducks.Contains(d.gameObject) && d.IsInSeasonContainer && d.transform.parent == null));
         Assert.True(G.Ducks.Count > 4);
         Assert.Contains("Season0", Save(s).inSceneDucks);
@@ -202,6 +204,7 @@ public class MainSceneTests : EngineTest
         Assert.Equal(picked.gameObject, G.GetCurrentDuck());
         Assert.Equal(count, G.Ducks.Count);
         Assert.True(fx.GetComponent<ParticleSystem>().isPlaying && fx.GetComponent<AudioSource>().isPlaying);
+        Assert.Equal(picked.transform.position, fx.transform.position);
         Assert.Contains(fx.GetComponent<AudioSource>().pitch, new[] { 0.5f, 0.75f, 1.25f, 1.5f });
     }
 

@@ -104,12 +104,6 @@ namespace UnityEngine.UI
         }
     }
 
-    public class InputField : Selectable
-    {
-        public string text { get; set; } = "";
-        public UnityEvent<string> onEndEdit = new UnityEvent<string>();
-    }
-
     public class ScrollRect : UIBehaviour
     {
         public RectTransform content;
