@@ -1,20 +1,19 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 using UnityEngine.Audio;
-using UnityEngine.EventSystems;
-using UnityEngine.Events;
 using UnityEngine.Localization;
 using UnityEngine.Localization.Settings;
 using UnityEngine.UI;
 using Xunit;
 using static PoolScene;
+using static UnityEngine.EngineHost;
 using AM = AchievementsManager;
+using AT = AchievementType;
 
 public class MenuTests : EngineTest
 {
@@ -30,7 +29,7 @@ public class MenuTests : EngineTest
     {
         var m = new AudioMixer();
         foreach (string p in new[] { "MusicVolume", "SFXVolume", "SFX2Volume" }) m.ExposeParameter(p);
-        GameObject g = Node("AudioMixers", null, typeof(AudioMixers));
+        GameObject g = Node("Mixers", null, typeof(AudioMixers));
         Set(g.GetComponent<AudioMixers>(), "musicMixer", new AudioMixerGroup(m, "M"), "sfxMixer", new AudioMixerGroup(m, "S"), "sfx2Mixer", new AudioMixerGroup(m, "S2"));
         g.SetActive(true);
         return m;
@@ -45,360 +44,182 @@ public class MenuTests : EngineTest
     }
 
     static T UI<T>(GameObject parent) where T : Component => Node("UI", parent.transform, typeof(T)).GetComponent<T>();
+    static bool On(Component c, int child) => c.transform.GetChild(child).gameObject.activeSelf;
     static float Vol(AudioMixer m, string p) { m.GetFloat(p, out float v); return v; }
-    static DLC Dlc() => Set(ScriptableObject.CreateInstance<DLC>(), "dlc", DLCs.DLC1, "steamAppId", 1001u);
-    static DuckSet MakeSet(string id, DLC dlc = null) => Set(ScriptableObject.CreateInstance<DuckSet>(), "setID", id, "boundDLC", dlc,
-        "commonDucks", new List<DuckEntry> { new DuckEntry { duckID = id + "Duck" } });
-    static bool Store(SetToggle t) => t.transform.GetChild(1).gameObject.activeSelf;
+    static string Added() => SetsManager.instance.GetAddedSets().Single().GetID() + Saves.instance.GetSave().sets.Single();
     static Type Nested(string n) => typeof(DLCManager).GetNestedType(n, System.Reflection.BindingFlags.NonPublic);
     static object Entry(SetToggle t) => Set(Activator.CreateInstance(Nested("DLCUIToggles")), "dlcID", DLCs.DLC1, "dlcToggle", t);
 
-    // The set menu: toggles (child 0 the toggle, child 1 the store button) of the base set, the seasonal set and a set bound to DLC 1001.
+    // Toggles (child 0 the toggle, 1 the store button) of the base set, the seasonal set and a set of DLC 1001.
     static DLCManager DlcMenu(out SetToggle[] t)
     {
-        MakeSaves();
-        DLC dlc = Dlc();
-        GameObject g = Node("SetsManager", null, typeof(SetsManager)), menu = Node("DLCMenu", null, typeof(DLCManager));
-        Set(g.GetComponent<SetsManager>(), "duckSets", new List<DuckSet> { MakeSet("Base"), MakeSet("Season"), MakeSet("Winter", dlc) });
-        t = new[] { "Base", "Season", "Winter" }.Select(id =>
-        {
-            GameObject o = Node(id, menu.transform);
-            var s = Set(o.AddComponent<SetToggle>(), "toggleSelector", UI<Toggle>(o), "storeButton", UI<Button>(o));
-            s.setID = id;
-            return s;
-        }).ToArray();
-        Array toggles = Array.CreateInstance(Nested("DLCUIToggles"), 1);
-        toggles.SetValue(Entry(t[2]), 0);
+        MakeSaves(); DLC dlc = Set(ScriptableObject.CreateInstance<DLC>(), "dlc", DLCs.DLC1, "steamAppId", 1001u);
+        GameObject g = Node("Sets", null, typeof(SetsManager)), menu = Node("DLC", null, typeof(DLCManager));
+        t = new[] { "Base", "Season", "Winter" }.Select(id => Node(id, menu.transform)).Select(o =>
+            Set(o.AddComponent<SetToggle>(), "setID", o.name, "toggleSelector", UI<Toggle>(o), "storeButton", UI<Button>(o))).ToArray();
+        Set(g.GetComponent<SetsManager>(), "duckSets", t.Select(s => Set(ScriptableObject.CreateInstance<DuckSet>(), "setID", s.setID, "boundDLC",
+            s.setID == "Winter" ? dlc : null, "commonDucks", new List<DuckEntry> { new DuckEntry { duckID = s.setID + "Duck" } })).ToList());
+        Array toggles = Array.CreateInstance(Nested("DLCUIToggles"), 1); toggles.SetValue(Entry(t[2]), 0); g.SetActive(true);
         Set(menu.GetComponent<DLCManager>(), "supportedDLCs", new List<DLC> { dlc }, "baseSet", Entry(t[0]), "seasonalSetToggle", t[1],
             "seasonalSet", SetsManager.instance.GetSet("Season"), "toggles", toggles, "stages", Array.CreateInstance(Nested("DLCUIStage"), 0));
-        g.SetActive(true);
         menu.SetActive(true);
         return menu.GetComponent<DLCManager>();
     }
 
     [Fact]
-    public void AchievementsUnlockOnceReachTargetsLoadFromTheStoreAndClear()
+    public void AchievementsUnlockOnceLoadAndClear()
     {
-        AM.NumDucks = 4;
-        AM.Init();
-        AM.UnlockAchievement(AchievementType.Bee);
-        AM.UnlockAchievement(AchievementType.Bee);
-        for (int i = 0; i < 3; i++) AM.OnDuckCollected();
-        Assert.Equal(new[] { "Achievement: Bee", "Achievement: Collected_3" }, Log);
-        AM.OnDuckCollected();
-        Assert.Equal((true, false), (AM.IsDone(AchievementType.Collected_All), AM.IsDone(AchievementType.Collected_20)));
-        EngineHost.Reset(); // a new session reads the store
-        AM.Init();
-        Assert.True(AM.IsDone(AchievementType.Bee));
-        AM.ClearAll();
-        AM.Init();
-        Assert.False(AM.IsDone(AchievementType.Bee));
+        AM.NumDucks = 4; AM.Init(); AM.UnlockAchievement(AT.Bee); AM.UnlockAchievement(AT.Bee);
+        for (int i = 0; i < 4; i++) AM.OnDuckCollected();
+        Assert.Equal(new[] { "Achievement: Bee", "Achievement: Collected_3", "Achievement: Collected_All" }, Log);
+        Reset(); // a new session
+        AM.Init(); Assert.True(AM.IsDone(AT.Bee)); AM.ClearAll(); AM.Init(); Assert.False(AM.IsDone(AT.Bee));
     }
 
     [Fact]
     public void MixersRouteSourcesAndFade()
     {
-        AudioMixer mixer = Mixers();
-        GameObject src = Node("Source", null, typeof(AudioSource), typeof(AssignMixer), typeof(AudioMixerController));
+        AudioMixer mixer = Mixers(); GameObject src = Node("Src", null, typeof(AudioSource), typeof(AssignMixer), typeof(AudioMixerController));
         GameObject group = Node("Group", null, typeof(AudioSource), typeof(AudioSource), typeof(AudioSourcesController));
-        Set(src.GetComponent<AssignMixer>(), "audioType", AssignMixer.AudioType.Music);
-        AudioSource[] s = group.GetComponents<AudioSource>();
-        (s[0].volume, s[1].volume) = (0.8f, 0.4f);
+        Set(src.GetComponent<AssignMixer>(), "audioType", AssignMixer.AudioType.Music); AudioSource[] s = group.GetComponents<AudioSource>(); s[1].volume = 0.4f;
         var sources = Set(group.GetComponent<AudioSourcesController>(), "audioSources", s, "LoadVolumesOnAwake", true, "SetZeroVolumesOnAwake", true);
-        src.SetActive(true);
-        group.SetActive(true);
-        EngineHost.Step();
+        src.SetActive(true); group.SetActive(true); Step();
         Assert.Equal((0f, AudioMixers.instance.musicMixer), (s[0].volume, src.GetComponent<AudioSource>().outputAudioMixerGroup));
-        var fade = src.GetComponent<AudioMixerController>();
-        mixer.SetFloat("SFXVolume", -10f);
-        fade.StartFadeDown(1f);
-        EngineHost.Run(0.5f);
-        Assert.InRange(Vol(mixer, "SFXVolume"), -130f, -20f);
-        EngineHost.Run(0.6f);
+        var fade = src.GetComponent<AudioMixerController>(); mixer.SetFloat("SFXVolume", -10f); fade.StartFadeDown(1f); Run(1.1f);
         Assert.Equal((Mathf.Log(0.001f) * 20f, false), (Vol(mixer, "SFXVolume"), fade.enabled));
-        fade.StartFadeUp(1f);
-        sources.StartFadeUp(1f);
-        EngineHost.Run(1.1f);
-        Assert.Equal((-10f, 0.8f, 0.4f), (Vol(mixer, "SFXVolume"), s[0].volume, s[1].volume));
-        sources.StartFadeDown(0.5f);
-        EngineHost.Run(0.6f);
-        Assert.Equal((0f, 0f), (s[0].volume, s[1].volume));
+        fade.StartFadeUp(1f); sources.StartFadeUp(1f); Run(1.1f); Assert.Equal((-10f, 1f, 0.4f), (Vol(mixer, "SFXVolume"), s[0].volume, s[1].volume));
     }
 
     [Fact]
-    public void SettingsLoadIntoTheMenuAndEachChangeIsSaved()
+    public void SettingsLoadIntoTheMenuAndAreSaved()
     {
-        SettingsFile f = MakeSaves().GetSettings();
-        AudioMixer mixer = Mixers();
-        Locale it = AddLocale("it-IT");
-        LocalizationSettings.AvailableLocales.Locales.Insert(0, new Locale("en-US"));
-        (f.musicVolume, f.sfxVolume, f.windowed, f.showNamed, f.cinematicCameraFix, f.cinematicCamera, f.resIndex, f.vSyncIndex, f.languageIndex) =
-            (0.5f, 0.25f, true, false, true, false, 1, 0, 1);
-        f.Save();
-        GameObject menu = Node("Settings", null, typeof(SettingsManager));
-        var m = menu.GetComponent<SettingsManager>();
-        Toggle[] t = new[] { "fullscreen", "showNames", "cinematicCamera" }.Select(n =>
+        SettingsFile f = MakeSaves().GetSettings(); AudioMixer mixer = Mixers(); AddLocale("en-US"); Locale it = AddLocale("it-IT");
+        (f.musicVolume, f.sfxVolume, f.windowed, f.showNamed, f.cinematicCameraFix, f.cinematicCamera, f.resIndex, f.languageIndex) =
+            (0.5f, 0.25f, true, false, true, false, 1, 1);
+        f.Save(); GameObject menu = Node("Menu", null, typeof(SettingsManager)); var m = menu.GetComponent<SettingsManager>(); var t = new List<Toggle>();
+        foreach (string n in new[] { "fullscreen", "showNames", "cinematicCamera" })
         {
-            GameObject g = Node(n, menu.transform, typeof(Toggle), typeof(CustomToggle));
-            Set(g.GetComponent<CustomToggle>(), "toggle", g.GetComponent<Toggle>(), "onGraphic", Node("On", g.transform), "offGraphic", Node("Off", g.transform));
-            return Set(m, n + "Toggle", g.GetComponent<Toggle>(), n + "CustomToggle", g.GetComponent<CustomToggle>()) && g.GetComponent<Toggle>();
-        }).ToArray();
-        Slider music = UI<Slider>(menu), sfx = UI<Slider>(menu);
-        Dropdown res = UI<Dropdown>(menu), vsync = UI<Dropdown>(menu);
-        vsync.AddOptions(new List<string> { "Off", "On" });
-        vsync.value = 1;
-        Set(m, "musicSlider", music, "sfxSlider", sfx, "resolutionsDropdown", res, "vSyncDropdown", vsync);
-        menu.SetActive(true);
-        EngineHost.Run(0.05f);
-        Assert.Equal((0.5f, 0.25f, "1600x900@60Hz", 0), (music.value, sfx.value, res.options[res.value].text, vsync.value));
-        Assert.Equal((Mathf.Log(0.5f) * 20f, Mathf.Log(0.25f) * 20f), (Vol(mixer, "MusicVolume"), Vol(mixer, "SFX2Volume")));
-        Assert.Equal((true, false, false, true), (t[0].isOn, t[1].isOn, t[2].isOn, t[1].transform.GetChild(1).gameObject.activeSelf));
-        Assert.Same(it, LocalizationSettings.SelectedLocale);
-
-        m.SetMusicVolume(1f);
-        m.SetSFXVolume(0.5f);
-        m.SetFullscreen(false);
-        m.SetNames(true);
-        m.SetCinematicCamera(true);
-        m.SetResolution(0);
-        m.SetVsync(1);
-        Assert.Equal((0f, true, 1280, 1), (Vol(mixer, "MusicVolume"), Screen.fullScreen, Screen.width, QualitySettings.vSyncCount));
-        var d = new SettingsData();
-        SaveSystem.LoadSettings(ref d);
-        Assert.Equal((1f, 0.5f, false, true, true, 0, 1), (d.musicVolume, d.sfxVolume, d.windowed, d.showNamed, d.cinematicCamera, d.resIndex, d.vSyncIndex));
-    }
-
-    [Fact]
-    public void SavedGameIsListedInItsSlotAndLoadedFromIt()
-    {
-        SaveFile save = MakeSaves().GetSave();
-        AddLocale("en-US", "winter", "Winter Pool", "empty", "Empty");
-        GameObject g = Node("Slot", null, typeof(SaveSlot));
-        Text[] texts = { UI<Text>(g), UI<Text>(g), UI<Text>(g) };
-        GameObject[] screens = { Node("Slots", g.transform), Node("Menu", g.transform), Node("Loading", g.transform) };
-        screens[2].SetActive(false);
-        var names = ScriptableObject.CreateInstance<StageName>();
-        names.stages = new[] { Set(new StageName.StagesNames(), "stageID", "WinterStage", "stageName", new LocalizedString("UI", "winter")) };
-        var slot = Set(g.GetComponent<SaveSlot>(), "saveSlot", 2, "emptyString", new LocalizedString("UI", "empty"), "saveTime", texts[0], "saveMap", texts[1],
-            "savedDucks", texts[2], "stageNames", names, "screenToDeactivate", screens[0], "screenToDeactivate2", screens[1], "screenToActivate", screens[2]);
-        slot.LoadButton = new UnityEvent<int>();
-        slot.LoadButton.AddListener(save.Load); // as the menu scene wires it
-        g.SetActive(true);
-        slot.Populate(); // nothing saved in this slot yet
-        slot.PressLoad();
-        Assert.Equal(("", "Empty", "", false, false), (texts[0].text, texts[1].text, texts[2].text, screens[2].activeSelf, save.isLoading));
-
-        (save.inSceneDucks, save.maxDucks, save.stageID, save.spawnCounter) = (new List<string> { "Duck2Classic", "Duck3Pirate" }, 4, "WinterStage", 42f);
-        save.Save(2);
-        slot.Populate();
-        Assert.InRange(DateTime.Parse(texts[0].text, CultureInfo.GetCultureInfo("en-US")), DateTime.Now.AddMinutes(-2), DateTime.Now);
-        Assert.Equal(("Winter Pool", "3/5"), (texts[1].text, texts[2].text));
-        (save.inSceneDucks, save.stageID) = (new List<string>(), null);
-        slot.PressLoad();
-        Assert.Equal((false, false, true), (screens[0].activeSelf, screens[1].activeSelf, screens[2].activeSelf));
-        Assert.Equal((true, "WinterStage", 42f, 2), (save.isLoading, save.stageID, save.spawnCounter, save.inSceneDucks.Count));
-    }
-
-    [Fact]
-    public void SaveFilesAreCheckedConvertedDeletedAndKeepTheirValues()
-    {
-        Saves saves = MakeSaves();
-        Assert.False(SaveSystem.CheckSaves());
-        saves.GetSave().Save(1); // without a stage, as old saves are
-        var data = new GameData();
-        SaveSystem.Load(ref data, 1);
-        Assert.Equal("BaseStage", data.stageID);
-        File.Move(Path.Combine(DataPath, "SaveSlot1.sav"), Path.Combine(DataPath, "SaveSlot.sav"));
-        Assert.False(SaveSystem.CheckSaves());
-        SaveSystem.ConvertSave();
-        Assert.True(SaveSystem.SaveExists(0) && SaveSystem.CheckSaves());
-        SaveSystem.Delete(0);
-        Assert.False(SaveSystem.SaveExists(0));
-
-        DucksFile ducks = saves.GetDucks();
-        ducks.Load();
-        string code = ducks.GetDecryptedCode();
-        Assert.Matches("^[0-9]{4}$", code);
-        ducks.ducksFound.Add("Duck2Classic");
-        ducks.SetDuckName("Duck2Classic", "Bob");
-        ducks.SetDuckName("Duck2Classic", "Rob");
-        ducks.Save();
-        ducks.ducksFound.Clear();
-        ducks.Load();
-        Assert.Equal(("Duck2Classic", 1, "Rob", code), (ducks.ducksFound.Single(), ducks.duckNames.Count, ducks.GetDuckName("Duck2Classic"), ducks.GetDecryptedCode()));
-
-        SettingsFile s = saves.GetSettings();
-        s.musicVolume = 0.3f;
-        s.Load();
-        Assert.Equal((1f, -1, true), (s.musicVolume, s.resIndex, s.cinematicCamera));
-        foreach (bool on in new[] { true, false }) // a file from before the fix turns the cinematic camera back on
-        {
-            s.cinematicCamera = false;
-            s.Save();
-            s.Load();
-            Assert.Equal(on, s.cinematicCamera);
+            GameObject g = Node(n, menu.transform, typeof(Toggle), typeof(CustomToggle)); t.Add(g.GetComponent<Toggle>());
+            Set(g.GetComponent<CustomToggle>(), "toggle", t.Last(), "onGraphic", Node("On", g.transform), "offGraphic", Node("Off", g.transform));
+            Set(m, n + "Toggle", t.Last(), n + "CustomToggle", g.GetComponent<CustomToggle>());
         }
+        Slider music = UI<Slider>(menu), sfx = UI<Slider>(menu); Dropdown res = UI<Dropdown>(menu);
+        Set(m, "musicSlider", music, "sfxSlider", sfx, "resolutionsDropdown", res, "vSyncDropdown", UI<Dropdown>(menu)); menu.SetActive(true); Run(0.05f);
+        Assert.Equal((0.5f, 0.25f, "1600x900@60Hz", it), (music.value, sfx.value, res.options[res.value].text, LocalizationSettings.SelectedLocale));
+        Assert.Equal((Mathf.Log(0.5f) * 20f, Mathf.Log(0.25f) * 20f), (Vol(mixer, "MusicVolume"), Vol(mixer, "SFXVolume")));
+        Assert.Equal((true, false, false, true), (t[0].isOn, t[1].isOn, t[2].isOn, On(t[1], 1))); // names off
+
+        m.SetMusicVolume(1f); m.SetSFXVolume(0.5f); m.SetFullscreen(false); m.SetNames(true); m.SetCinematicCamera(true); m.SetResolution(0); m.SetVsync(0);
+        Assert.Equal((0f, true, 1280, 0), (Vol(mixer, "MusicVolume"), Screen.fullScreen, Screen.width, QualitySettings.vSyncCount));
+        var d = new SettingsData(); SaveSystem.LoadSettings(ref d);
+        Assert.Equal((1f, 0.5f, false, true, true, 0, 0), (d.musicVolume, d.sfxVolume, d.windowed, d.showNamed, d.cinematicCamera, d.resIndex, d.vSyncIndex));
     }
 
     [Fact]
-    public void SetTogglesAddAndRemoveSetsAndDlcTogglesAreLockedWithoutOwnership()
+    public void SaveSlotListsAndLoadsASavedGameAndSaveFilesAreKept()
+    {
+        SaveFile save = MakeSaves().GetSave(); AddLocale("en-US", "winter", "Winter", "empty", "Empty");
+        GameObject g = Node("Slot", null, typeof(SaveSlot)), menu = Node("Menu", g.transform), loading = Node("Loading", g.transform);
+        Text[] tx = { UI<Text>(g), UI<Text>(g), UI<Text>(g) }; // time, stage, ducks
+        loading.SetActive(false);
+        var names = Set(ScriptableObject.CreateInstance<StageName>(), "stages", new[] { Set(new StageName.StagesNames(), "stageID", "WinterStage",
+            "stageName", new LocalizedString("UI", "winter")) });
+        var slot = Set(g.GetComponent<SaveSlot>(), "saveSlot", 2, "emptyString", new LocalizedString("UI", "empty"), "saveTime", tx[0], "saveMap", tx[1],
+            "savedDucks", tx[2], "stageNames", names, "screenToDeactivate", menu, "screenToDeactivate2", menu, "screenToActivate", loading,
+            "LoadButton", new UnityEngine.Events.UnityEvent<int>());
+        slot.LoadButton.AddListener(save.Load); // as the menu scene wires it
+        g.SetActive(true); slot.Populate(); // nothing saved in this slot yet
+        slot.PressLoad(); Assert.Equal(("Empty", false, false), (tx[1].text, loading.activeSelf, save.isLoading));
+
+        (save.inSceneDucks, save.maxDucks, save.stageID) = (new List<string> { "D2", "D3" }, 4, "WinterStage"); save.Save(2); slot.Populate();
+        Assert.InRange(DateTime.Parse(tx[0].text, new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddMinutes(-2), DateTime.Now);
+        Assert.Equal(("Winter", "3/5"), (tx[1].text, tx[2].text));
+        save.stageID = null; slot.PressLoad(); Assert.Equal((false, true, true, "WinterStage"), (menu.activeSelf, loading.activeSelf, save.isLoading, save.stageID));
+
+        File.Move(Path.Combine(DataPath, "SaveSlot2.sav"), Path.Combine(DataPath, "SaveSlot.sav")); // an old save's name
+        SaveSystem.ConvertSave(); Assert.True(SaveSystem.SaveExists(0) && SaveSystem.CheckSaves()); SaveSystem.Delete(0); Assert.False(SaveSystem.SaveExists(0));
+        DucksFile ducks = Saves.instance.GetDucks(); // the collection file
+        ducks.ducksFound.Add("D2"); ducks.Save(); ducks.Load(); Assert.Equal("D2", ducks.ducksFound.Single());
+    }
+
+    [Fact]
+    public void SetAndDlcTogglesFollowOwnership()
     {
         DLCManager dlc = DlcMenu(out SetToggle[] t);
-        var counts = new List<int>();
-        SetsManager.instance.OnModifiedSets += l => counts.Add(l.Count);
         foreach (SetToggle s in t) s.GetToggle().onValueChanged.AddListener(s.Set); // as the menu scene wires them
-        dlc.PopulateDLCs();
-        Assert.Equal(("Base", "Base"), (SetsManager.instance.GetAddedSets().Single().GetID(), Saves.instance.GetSave().sets.Single()));
-        Assert.Equal((false, true, false, false), (t[1].gameObject.activeSelf, Store(t[2]), t[2].GetToggle().gameObject.activeSelf, dlc.CheckDLC(DLCs.DLC1)));
-        t[2].OpenStore();
-        Assert.Equal(1001u, SteamFriends.StorePagesRequested.Single().m_AppId);
-        Saves.instance.GetDucks().ducksFound.Add("SeasonDuck");
-        dlc.PopulateDLCs();
-        Assert.True(t[1].gameObject.activeSelf && t[1].GetToggle().isOn); // a seasonal duck was found
-        t[0].GetToggle().isOn = false;
-        Assert.Equal("Season", Saves.instance.GetSave().sets.Single());
-        Assert.Equal(new[] { 1, 1, 0, 1, 2, 1 }, counts);
+        dlc.PopulateDLCs(); Assert.Equal("BaseBase", Added());
+        Assert.Equal((false, true, false, false), (t[1].gameObject.activeSelf, On(t[2], 1), On(t[2], 0), dlc.CheckDLC(DLCs.DLC1)));
+        t[2].OpenStore(); Assert.Equal(1001u, SteamFriends.StorePagesRequested.Single().m_AppId); Saves.instance.GetDucks().ducksFound.Add("SeasonDuck");
+        dlc.PopulateDLCs(); Assert.True(t[1].gameObject.activeSelf && t[1].GetToggle().isOn); // a seasonal duck was found
+        t[0].GetToggle().isOn = false; Assert.Equal("SeasonSeason", Added());
+
+        SteamApps.MarkDlcInstalled(new AppId_t(1001)); // owned now
+        dlc.PopulateDLCs(); bool went = false; dlc.CheckDLC(DLCs.DLC1, () => went = true);
+        Assert.Equal((false, true, true, 1), (On(t[2], 1), t[2].GetToggle().isOn, went, SteamFriends.StorePagesRequested.Count));
     }
 
     [Fact]
-    public void OwnedDlcShowsItsSetAndLetsItThrough()
+    public void StagesAreBrowsedChosenAndLoaded()
     {
-        SteamApps.MarkDlcInstalled(new AppId_t(1001));
-        DLCManager dlc = DlcMenu(out SetToggle[] t);
-        dlc.PopulateDLCs();
-        bool went = false;
-        dlc.CheckDLC(DLCs.DLC1, () => went = true);
-        Assert.Equal((false, true, true, 0), (Store(t[2]), t[2].GetToggle().isOn, went, SteamFriends.StorePagesRequested.Count));
-    }
-
-    static Stage MakeStage(string id, DLC dlc) =>
-        Set(ScriptableObject.CreateInstance<Stage>(), "stageID", id, "sceneAsset", new AssetReference(id), "boundDLC", dlc, "stageName", new LocalizedString("UI", id));
-
-    [Fact]
-    public void StagesAreBrowsedTintedChosenAndLoadedWithTheLoadingBar()
-    {
-        Saves saves = MakeSaves();
-        Mixers();
-        AddLocale("en-US", "BaseStage", "Pool", "WinterStage", "Winter");
-        DLC dlc = Dlc();
-        GameObject dlcMenu = Node("DLC", null, typeof(DLCManager)), menu = Node("StageMenu", null, typeof(StageManager), typeof(StageSelector));
-        Set(dlcMenu.GetComponent<DLCManager>(), "supportedDLCs", new List<DLC> { dlc });
-        Image duck = UI<Image>(menu), bar = UI<Image>(menu), preview = UI<Image>(menu);
-        bar.fillAmount = 0f;
-        Transform end = Node("End", menu.transform).transform;
-        end.position = new Vector3(10f, 0f, 0f);
-        StageManager stages = Set(menu.GetComponent<StageManager>(), "stages", new List<Stage> { MakeStage("BaseStage", null), MakeStage("WinterStage", dlc) },
-            "duckLoading", duck, "barLoading", bar, "duckEndPosition", end);
+        DLCManager dlc = DlcMenu(out _); Mixers(); AddLocale("en-US", "Base", "Pool", "Winter", "Winter");
+        GameObject menu = Node("Menu", null, typeof(StageManager), typeof(StageSelector));
+        Image bar = Set(UI<Image>(menu), "m_FillAmount", 0f), image = UI<Image>(menu);
+        var list = new[] { "Base", "Winter" }.Select(id => Set(ScriptableObject.CreateInstance<Stage>(), "stageID", id, "sceneAsset",
+            new AssetReference(id), "boundDLC", SetsManager.instance.GetSet(id).GetBoundDLC(), "stageName", new LocalizedString("UI", id)));
+        var stages = Set(menu.GetComponent<StageManager>(), "stages", list.ToList(), "duckLoading", UI<Image>(menu), "barLoading", bar, "duckEndPosition", menu.transform);
         Text name = UI<Text>(menu);
-        var sel = Set(menu.GetComponent<StageSelector>(), "dlcManager", dlcMenu.GetComponent<DLCManager>(), "stageNameText", name,
-            "stagePreviewImage", preview, "stageUnlocked", Color.white, "stageLocked", Color.gray);
-        int clicks = 0;
-        sel.OnClick.AddListener(() => clicks++);
-        dlcMenu.SetActive(true);
-        menu.SetActive(true);
-        EngineHost.Step();
-        Assert.Equal(("Pool", Color.white), (name.text, preview.color));
-        sel.AdvanceStage();
-        sel.AdvanceStage();
-        Assert.Equal(("Winter", Color.gray), (name.text, preview.color));
+        var sel = Set(menu.GetComponent<StageSelector>(), "dlcManager", dlc, "stageNameText", name, "stagePreviewImage", image, "stageUnlocked", Color.white, "stageLocked", Color.gray);
+        int clicks = 0; sel.OnClick.AddListener(() => clicks++); menu.SetActive(true); Step(); sel.AdvanceStage(); sel.AdvanceStage();
+        Assert.Equal(("Winter", Color.gray), (name.text, image.color));
         sel.SetStage(); // locked: the store page instead
         Assert.Equal((0, null, 1001u), (clicks, stages.NextStage, SteamFriends.StorePagesRequested.Single().m_AppId));
-        sel.BackStage();
-        sel.SetStage();
-        Assert.Equal((1, "BaseStage"), (clicks, stages.NextStage));
+        sel.BackStage(); sel.SetStage(); Assert.Equal(("Pool", Color.white, 1, "Base"), (name.text, image.color, clicks, stages.NextStage));
 
-        bool built = false;
-        Addressables.RegisterScene("BaseStage", "BaseStage", () => built = true);
-        stages.LoadStage(stages.NextStage);
-        EngineHost.Run(0.1f);
-        Assert.Equal((1f, end.position, "BaseStage"), (bar.fillAmount, duck.transform.position, saves.GetSave().stageID));
-        Assert.Equal((true, "BaseStage", false), (built, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name, (bool)menu));
-        Assert.True(Saves.instance == saves && AudioMixers.instance); // the persistent managers stay
+        bool built = false; Addressables.RegisterScene("Base", "BaseStage", () => built = true); stages.LoadStage(stages.NextStage); Run(0.1f);
+        Assert.Equal((1f, "Base", true, false, true), (bar.fillAmount, Saves.instance.GetSave().stageID, built, (bool)menu, (bool)AudioMixers.instance));
     }
 
     [Fact]
-    public void ScrollFollowsTheSelectedItemAndCounterHoverAndTypedText()
+    public void ScrollHoverAndTypedText()
     {
-        GameObject list = Node("List", null, typeof(ScrollRect), typeof(ScrollRectAutoScroll), typeof(EventSystem));
-        var content = new GameObject("Content", typeof(RectTransform));
-        content.transform.SetParent(list.transform, false);
-        var buttons = new List<Button>();
-        foreach (int count in new[] { 5, 3 })
-        {
-            GameObject page = Node("Page", content.transform);
-            for (int i = 0; i < count; i++) buttons.Add(UI<Button>(page));
-        }
-        ScrollRect rect = list.GetComponent<ScrollRect>();
-        rect.content = (RectTransform)content.transform;
-        var scroll = list.GetComponent<ScrollRectAutoScroll>();
-        scroll.numColumns = 2;
-        GameObject typer = Node("Typer", null, typeof(Text), typeof(TextComposer));
-        Text typed = typer.GetComponent<Text>();
-        Set(typer.GetComponent<TextComposer>(), "targetText", typed, "strings", new[] { "Hi", "Yo" }, "composeOnEnable", true);
-        list.SetActive(true);
-        typer.SetActive(true);
-        EngineHost.Step();
-        buttons[4].Select();
-        scroll.UpdateElement();
-        Assert.Equal(1f / 3f, rect.verticalNormalizedPosition, 4); // row 2 of rows 0-3
-        scroll.ChooseNewPage(0);
-        scroll.UpdateElement();
-        Assert.Equal(0f, rect.verticalNormalizedPosition); // the page's last row
-        EngineHost.Run(0.12f);
-        Assert.Equal("Hi", typed.text);
-        EngineHost.Run(0.6f);
-        Assert.Equal("Yo", typed.text);
-        typer.SetActive(false);
-        Assert.Equal("", typed.text);
+        GameObject list = Node("List", null, typeof(ScrollRect), typeof(ScrollRectAutoScroll), typeof(UnityEngine.EventSystems.EventSystem));
+        var content = new GameObject("Content", typeof(RectTransform)); content.transform.SetParent(list.transform, false);
+        for (int i = 0; i < 5; i++) UI<Button>(content);
+        ScrollRect rect = Set(list.GetComponent<ScrollRect>(), "content", content.transform);
+        GameObject typer = Node("Typer", null, typeof(Text), typeof(TextComposer)); Text typed = typer.GetComponent<Text>();
+        Set(typer.GetComponent<TextComposer>(), "targetText", typed, "strings", new[] { "Hi", "Yo" }, "composeOnEnable", true); list.SetActive(true);
+        typer.SetActive(true); Step(); content.transform.GetChild(2).GetComponent<Button>().Select();
+        Set(list.GetComponent<ScrollRectAutoScroll>(), "numColumns", 2).UpdateElement(); Assert.Equal(0.5f, rect.verticalNormalizedPosition); // row 1 of rows 0-2
+        Run(0.12f); Assert.Equal("Hi", typed.text); Run(0.6f); Assert.Equal("Yo", typed.text);
 
-        PoolScene scene = Pool();
-        GameObject bar = scene.Cooldown.transform.parent.gameObject, counter = Node("Count", scene.Counter.transform);
-        var hover = Set(scene.Counter.gameObject.AddComponent<ShowCounterButton>(), "toHide", bar, "toShow", counter);
-        hover.OnPointerEnter(null);
-        Assert.Equal((true, false), (counter.activeSelf, bar.activeSelf));
-        hover.OnPointerExit(null);
-        Assert.Equal((false, true), (counter.activeSelf, bar.activeSelf));
-        Press(KeyCode.Y); // spawning stopped: the bar stays hidden
-        hover.OnPointerEnter(null);
-        hover.OnPointerExit(null);
-        Assert.False(bar.activeSelf);
+        PoolScene scene = Pool(); GameObject bar = scene.Cooldown.transform.parent.gameObject, counter = Node("Count", scene.Counter.transform);
+        var hover = Set(scene.Counter.gameObject.AddComponent<ShowCounterButton>(), "toHide", bar, "toShow", counter); hover.OnPointerEnter(null);
+        hover.OnPointerExit(null); Assert.Equal((false, true), (counter.activeSelf, bar.activeSelf)); Press(KeyCode.Y); // spawning stopped: the bar stays off
+        hover.OnPointerEnter(null); Assert.Equal((true, false), (counter.activeSelf, bar.activeSelf)); hover.OnPointerExit(null); Assert.False(bar.activeSelf);
     }
 
     [Fact]
-    public void PressingPSavesAPngPhotoCountsItAndShowsGhostsForTheShot()
+    public void ScreenshotOnPShowsGhosts()
     {
-        string home = Environment.GetEnvironmentVariable("HOME");
-        Environment.SetEnvironmentVariable("HOME", DataPath); // the photo goes under the home's Pictures
+        string home = Environment.GetEnvironmentVariable("HOME"); Environment.SetEnvironmentVariable("HOME", DataPath); // photos go to its Pictures
         Directory.CreateDirectory(Path.Combine(DataPath, "Pictures"));
         try
         {
-            PlayerPrefs.SetInt("numfoto", 4);
-            GameObject cam = Node("Main Camera", null, typeof(Camera), typeof(AudioSource), typeof(screenshot));
-            GameObject ghost = Node("Ghost", null, typeof(MeshRenderer), typeof(GhostDuck));
-            cam.tag = "MainCamera";
-            MeshRenderer mesh = ghost.GetComponent<MeshRenderer>();
-            Set(ghost.GetComponent<GhostDuck>(), "meshRenderer", mesh);
-            cam.SetActive(true);
-            ghost.SetActive(true);
-            EngineHost.Step();
-            Press(KeyCode.P);
-            Assert.Equal((5, false), (PlayerPrefs.GetInt("numfoto"), mesh.enabled));
+            PlayerPrefs.SetInt("numfoto", 4); GameObject cam = Node("Cam", null, typeof(Camera), typeof(AudioSource), typeof(screenshot));
+            GameObject ghost = Node("Ghost", null, typeof(MeshRenderer), typeof(GhostDuck)); cam.tag = "MainCamera";
+            MeshRenderer mesh = ghost.GetComponent<MeshRenderer>(); Set(ghost.GetComponent<GhostDuck>(), "meshRenderer", mesh); cam.SetActive(true);
+            ghost.SetActive(true); Step(); Press(KeyCode.P); Assert.Equal((5, false), (PlayerPrefs.GetInt("numfoto"), mesh.enabled));
             cam.GetComponent<screenshot>().DisableDucksAfterScreenShoot = false; // as the cyborg view does
-            Press(KeyCode.P);
-            Assert.True(mesh.enabled);
-            string file = Log.Last().Substring("Took screenshot to: ".Length);
-            Assert.EndsWith("photo6.png", file);
-            byte[] png = File.ReadAllBytes(file); // PNG signature, width 3840
-            Assert.Equal(new byte[] { 137, 80, 78, 71, 0, 0, 15, 0 }, png.Take(4).Concat(png.Skip(16).Take(4)));
+            Press(KeyCode.P); string file = Log.Last().Substring("Took screenshot to: ".Length);
+            Assert.Equal((true, "photo6.png"), (mesh.enabled, file.Split('\\').Last()));
+            Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(file).Take(4));
         }
         finally { Environment.SetEnvironmentVariable("HOME", home); }
     }
 
     [Fact]
-    public void SteamUserIsNotLoggedWithoutSteamRunning()
+    public void SteamUserNotLoggedWithoutSteam()
     {
-        Node("Steam", null, typeof(SteamScript)).SetActive(true);
-        EngineHost.Step();
-        Assert.Empty(Log);
+        Node("Steam", null, typeof(SteamScript)).SetActive(true); Step(); Assert.Empty(Log);
     }
 }

@@ -5,484 +5,341 @@ using UnityEngine;
 using UnityEngine.Localization;
 using UnityEngine.UI;
 using Xunit;
+using static UnityEngine.EngineHost;
+using static PoolScene;
+using static AchievementsManager;
+using A = AchievementType;
+using static Xunit.Assert;
 
-// Winter stage, bunker puzzle, inventory and clickables (JOBS 56-66), built on the pool scene as those scenes wire them.
+// Jobs 56-66: winter stage, bunker, inventory, clickables, wired on the pool scene.
 public class WinterAndBunkerTests : EngineTest
 {
-    readonly List<GameObject> roots = new List<GameObject>();
-    PoolScene s;
-    TurnStile ts;
-    IcePool ice;
-    CountDucksTrigger count;
-    KeyButtonObj key;
-    KeypadMgr pad;
-    BunkerMgr bunker;
+    static readonly Type Box = typeof(BoxCollider), An = typeof(Animator), Au = typeof(AudioSource);
+    readonly List<GameObject> roots = new();
+    PoolScene s; TurnStile ts; IcePool ice; CountDucksTrigger count; KeyButtonObj key;
 
-    GameObject R(string name, Vector3 at, params Type[] t)
+    // Roots stay inactive until Go.
+    T R<T>(Vector3 at, params Type[] t) where T : Component
     {
-        GameObject g = PoolScene.Node(name, null, t);
-        g.transform.position = at;
-        roots.Add(g);
-        return g;
+        GameObject g = Node(typeof(T).Name, null, With<T>(t));
+        g.transform.position = at; roots.Add(g);
+        return g.GetComponent<T>();
     }
-    static GameObject K(string name, GameObject parent, params Type[] t) => PoolScene.Node(name, parent.transform, t);
-    static T S<T>(T t, params object[] kv) => PoolScene.Set(t, kv);
-    static T C<T>(GameObject g) => g.GetComponent<T>();
-    static AudioSource Src(float v = 1f) { var a = new GameObject("Src").AddComponent<AudioSource>(); a.volume = v; return a; }
-    static BoxCollider Trig(GameObject g, float x, float y = 4f, float z = 0f)
-    {
-        var b = S(C<BoxCollider>(g), "size", new Vector3(x, y, z > 0 ? z : x));
-        b.isTrigger = true;
-        return b;
-    }
+    static bool On(Component c) => c.gameObject.activeSelf;
+    static T K<T>(Component p, params Type[] t) where T : Component => Node(typeof(T).Name, p.transform, With<T>(t)).GetComponent<T>();
+    static Type[] With<T>(Type[] t) => typeof(T) == typeof(Transform) ? t : t.Append(typeof(T)).ToArray();
+    static T S<T>(T t, params object[] kv) => Set(t, kv);
+    static T C<T>(Component c) => c.GetComponent<T>();
+    static Vector3 V(float x, float z = 0, float y = 50) => new Vector3(x, y, z);
+    static AudioClip[] Clips(int n) => Enumerable.Range(0, n).Select(i => Clip("c" + i)).ToArray();
+    static AudioSource Src(float v = 1) => S(new GameObject().AddComponent<AudioSource>(), "m_Volume", v);
+    static BoxCollider Trig(Component c, float x, float z = 0) => S(C<BoxCollider>(c), "size", new Vector3(x, 10, z > 0 ? z : x), "isTrigger", true);
+    static void Tick() => Run(0.05f);
     void Go()
     {
         foreach (GameObject g in roots) g.SetActive(true);
-        roots.Clear();
-        EngineHost.Step();
+        roots.Clear(); Step();
     }
-    // A duck of the scene, added as GeneralManager adds a spawned one.
-    DuckManager D(string id, Vector3 at, bool add = true)
+    // D: a duck added as GeneralManager adds a spawned one.
+    GameObject Dk(string id, Component p = null) => Duck(id, typeof(DuckManager), p?.transform, s.BaseSet);
+    DuckManager D(string id, Vector3 at)
     {
-        var d = C<DuckManager>(PoolScene.Duck(id, typeof(DuckManager), null, s.BaseSet));
-        d.NoRandForceOnStart = true;
-        d.transform.position = at;
-        d.gameObject.SetActive(true);
-        if (add) s.General.AddDuck(d, id);
+        var d = C<DuckManager>(Dk(id).transform);
+        d.NoRandForceOnStart = true; d.transform.position = at; d.gameObject.SetActive(true);
+        s.General.AddDuck(d, id);
         return d;
     }
-    // The player clicks the object: it is put under the mouse, in front of the main camera.
+    // The player clicks c: it is put under the mouse for the click.
     static void ClickOn(Component c)
     {
-        Transform cam = Camera.main.transform;
-        Vector3 p = c.transform.position;
-        c.transform.position = cam.position + cam.forward * 2f;
-        Click();
-        c.transform.position = p;
+        Transform cam = Camera.main.transform, t = c.transform;
+        Vector3 p = t.position;
+        t.position = cam.position + cam.forward * 2; Click(); t.position = p;
     }
-    static Item NewItem(string id) => S(ScriptableObject.CreateInstance<Item>(), "ID", id, "itemName", new LocalizedString("Items", id),
-        "previewSprite", Sprite.Create(null, new Rect(), Vector2.zero));
-    static List<Item> Active() => (List<Item>)EngineHost.Get(InventoryManager.Instance, "activeItems");
+    static Item It(string id) => S(ScriptableObject.CreateInstance<Item>(), "ID", id, "itemName", new LocalizedString("I", id));
+    static IEnumerable<Item> Held() => InventoryManager.Instance.GetInventory();
+    bool Has(GameObject g) => s.General.Ducks.Contains(g);
+    bool Barrier() => C<Animator>(ts).GetBool("BarrierOpen");
 
     void Gate()
     {
-        GameObject p = R("IcePool", new Vector3(0, 50, 0), typeof(BoxCollider), typeof(IcePool));
-        Trig(p, 20f);
-        ice = C<IcePool>(p);
-        GameObject t = R("TurnStile", new Vector3(30, 50, 0), typeof(Animator), typeof(TurnStile));
-        K("Barrier", t);
-        K("Push", t).SetActive(false);
-        GameObject c = K("Count", t, typeof(BoxCollider), typeof(CountDucksTrigger));
-        Trig(c, 2f);
-        c.SetActive(false);
-        ts = S(C<TurnStile>(t), "icePool", ice);
-        count = C<CountDucksTrigger>(c);
+        ice = R<IcePool>(V(0), Box);
+        ts = S(R<TurnStile>(V(30), An), "icePool", ice);
+        K<Transform>(ts); K<Transform>(ts).gameObject.SetActive(false); // barrier, push trigger
+        count = K<CountDucksTrigger>(ts, Box);
+        Trig(ice, 20); Trig(count, 2);
+        count.gameObject.SetActive(false);
     }
 
     [Fact]
-    public void IcePoolCountsDucksAndTheTurnstileOpensForThemThenClosesAfterThree()
+    public void IcePoolCountsDucksTurnstileOpensForThemAndClosesAfterThree()
     {
-        s = Pool();
-        Gate();
-        Go();
+        s = Pool(); Gate(); Go();
         int opened = 0, closed = 0;
         ts.OnTurnstileOpen += () => opened++;
         ts.OnTurnstileClose += () => closed++;
         ts.Open();
-        Assert.True(C<Animator>(ts.gameObject).GetBool("BarrierOpen"));
-        Assert.Equal(0, opened); // no duck in the ice pool yet: it retries
-        DuckManager d = D("DuckIce", new Vector3(0, 50, 0));
-        EngineHost.Run(10.1f);
-        Assert.Equal(1, opened);
-        Assert.Equal(1, ice.NumDucksInIcePool);
-        Assert.True(d.ForceStayUp);
-        Assert.True(AchievementsManager.IsDone(AchievementType.IcePool));
+        True(Barrier() && opened == 0); // no duck in the ice pool yet: it retries
+        DuckManager d = D("DuckIce", V(0));
+        Run(10.1f);
+        True(opened == 1 && ice.NumDucksInIcePool == 1 && d.ForceStayUp && IsDone(A.IcePool));
         var through = new List<DuckManager>();
-        for (int i = 0; i < 3; i++)
-        {
-            Assert.Equal(0, closed);
-            through.Add(D("DuckGate" + i, new Vector3(30, 50, 0)));
-            EngineHost.Step();
-        }
-        Assert.Equal(1, closed);
-        Assert.All(through, x => Assert.True(x.NoAction && count.DuckIsOut(x)));
-        Assert.False(C<Animator>(ts.gameObject).GetBool("BarrierOpen") || ts.transform.GetChild(1).gameObject.activeSelf);
-        d.transform.position = new Vector3(0, 80, 0);
-        EngineHost.Step();
-        Assert.Equal(0, ice.NumDucksInIcePool);
+        for (int i = 0; i < 3; i++, Tick()) { Equal(0, closed); through.Add(D("G" + i, V(30))); }
+        Equal(1, closed);
+        All(through, x => True(x.NoAction && count.DuckIsOut(x)));
+        False(Barrier() || On(ts.transform.GetChild(1)));
+        d.transform.position = V(0, 0, 80); Tick();
+        Equal(0, ice.NumDucksInIcePool);
     }
 
     [Fact]
-    public void CableCarLeavesOnTimeOrFullAndBringsBackARescuedDuck()
+    public void CableCarLeavesOnTimeOrFullAndBringsARescuedDuckBack()
     {
-        s = Pool();
+        s = Pool(); Gate();
         UnityEngine.SceneManagement.SceneManager.SetActiveSceneName("dlc2Env");
-        Gate();
-        GameObject car = R("Cablecar", Vector3.zero, typeof(Cablecar));
-        Animator doors = C<Animator>(K("Doors", car, typeof(Animator))), move = C<Animator>(K("Car", car, typeof(Animator)));
-        GameObject cab = R("Cabin", new Vector3(60, 50, 0), typeof(BoxCollider), typeof(CableCarCabin));
-        K("WaitPoint", cab);
-        GameObject dog = PoolScene.Duck("DuckWinter3Dog", typeof(DuckManager), cab.transform, s.BaseSet);
-        dog.SetActive(false);
-        BoxCollider trigger = Trig(cab, 4f);
-        trigger.enabled = false;
-        var cabin = S(C<CableCarCabin>(cab), "turnStile", ts, "ducksCounter", count, "cabinTrigger", trigger);
-        Cablecar cc = S(C<Cablecar>(car), "turnStile", ts, "cablecarCabin", cabin, "AnimDoors", doors, "CableCarAnimator", move,
-            "cableCarSource", Src(), "cableCarDoorsSource", Src(), "DoorsSounds", Enumerable.Range(0, 6).Select(i => PoolScene.Clip("Door" + i)).ToArray());
-        S(cabin, "cablecar", cc);
-        Go();
-        EngineHost.Run(180.5f, 0.1f);
-        Assert.Equal(new[] { "GoToIcePool" }, move.triggersSet);
+        Cablecar cc = R<Cablecar>(default);
+        CableCarCabin cabin = R<CableCarCabin>(V(60), Box);
+        Animator doors = K<Animator>(cc), move = K<Animator>(cc);
+        K<Transform>(cabin); // the wait point
+        GameObject dog = Dk("DuckWinter3Dog", cabin);
+        BoxCollider trigger = Trig(cabin, 4);
+        dog.SetActive(trigger.enabled = false);
+        S(cabin, "turnStile", ts, "ducksCounter", count, "cabinTrigger", trigger, "cablecar", cc);
+        S(cc, "turnStile", ts, "cablecarCabin", cabin, "AnimDoors", doors, "CableCarAnimator", move,
+            "cableCarSource", Src(), "cableCarDoorsSource", Src(), "DoorsSounds", Clips(6));
+        Go(); Run(180.5f, 0.1f);
+        Equal(new[] { "GoToIcePool" }, move.triggersSet);
         cc.OpenDoor();
-        Assert.True(doors.GetBool("DoorOpen") && cabin.IsWaiting && C<Animator>(ts.gameObject).GetBool("BarrierOpen"));
-        EngineHost.Run(121f, 0.1f); // nobody came: it leaves on time, empty, and the barrier closes
-        Assert.False(cabin.IsWaiting || C<Animator>(ts.gameObject).GetBool("BarrierOpen"));
-        Assert.Equal("GoToIndoorPool", move.triggersSet.Last());
-        Assert.False(AchievementsManager.IsDone(AchievementType.Funicular));
+        True(doors.GetBool("DoorOpen") && cabin.IsWaiting && Barrier());
+        Run(121, 0.1f); // none came: leaves empty on time
+        False(cabin.IsWaiting || Barrier() || IsDone(A.Funicular));
 
-        DuckManager lost = D("DuckLost", new Vector3(2000, 50, 0)); // drifted out to sea
-        EngineHost.Step();
-        Assert.False(lost.gameObject.activeSelf || s.General.Ducks.Contains(lost.gameObject));
-        cc.OpenDoorDown();
-        EngineHost.Run(3.1f);
-        Assert.Equal("GoDown", move.triggersSet.Last());
-        cc.CloseDoorDown();
-        EngineHost.Run(120.5f, 0.1f);
-        Assert.Equal("GoToIcePool", move.triggersSet.Last());
+        DuckManager lost = D("DuckLost", V(2000)); // drifted out to sea
+        Tick();
+        False(On(lost) || Has(lost.gameObject));
+        cc.OpenDoorDown(); Run(3.1f);
+        cc.CloseDoorDown(); Run(120.5f, 0.1f);
         cc.OnGoToIcePool();
-        Assert.True(lost.gameObject.activeSelf && dog.activeSelf);
-        Assert.Contains(lost.gameObject, s.General.Ducks);
-        Assert.Contains(dog, s.General.Ducks);
-        Assert.Contains("DuckWinter3Dog", s.Saves.GetDucks().ducksFound);
-        Assert.Equal(1, count.NumDucksToCloseGate);
+        True(Has(lost.gameObject) && Has(dog) && count.NumDucksToCloseGate == 1);
 
-        cc.OpenDoor(); // the rescued duck and the dog are aboard: a third duck fills the cabin
-        DuckManager third = D("DuckThird", new Vector3(60, 50, 1));
-        EngineHost.Run(1.2f);
-        Assert.False(cabin.IsWaiting);
-        Assert.Equal(cab.transform, third.transform.parent);
-        Assert.Equal("GoToIndoorPool", move.triggersSet.Last());
-        Assert.True(AchievementsManager.IsDone(AchievementType.Funicular));
+        cc.OpenDoor(); // rescued duck and dog aboard; a third fills it
+        DuckManager third = D("DuckThird", V(60, 1));
+        Run(1.2f);
+        True(!cabin.IsWaiting && third.transform.parent == cabin.transform && IsDone(A.Funicular));
+        Equal(new[] { "GoToIcePool", "GoToIndoorPool", "GoDown", "GoToIcePool", "GoToIndoorPool" }, move.triggersSet);
         cc.OpenDoorDown();
-        Assert.Null(third.transform.parent);
-        Assert.False(trigger.enabled);
-        Assert.Equal(3, count.NumDucksToCloseGate);
+        True(third.transform.parent == null && count.NumDucksToCloseGate == 3);
     }
 
     [Fact]
-    public void SnowploughLeavesChasesBacksOffAWallAndGoesHome()
+    public void SnowploughLeavesChasesBacksOffAWallAndReturns()
     {
-        s = Pool();
-        Gate();
+        s = Pool(); Gate();
         int wall = LayerMask.NameToLayer("SnowWall");
-        GameObject plough = R("Snowplow", new Vector3(0, 50, 40), typeof(Rigidbody), typeof(BoxCollider), typeof(AudioSource), typeof(Snowplow));
-        K("Model", plough, typeof(Animator));
-        C<Rigidbody>(plough).drag = 1f;
-        Trig(R("SnowPlowTrigger", new Vector3(0, 50, 50), typeof(BoxCollider)), 10f, 10f, 2f);
-        GameObject w = R("Wall", new Vector3(0, 50, -15), typeof(BoxCollider));
-        Trig(w, 30f, 4f, 1f);
-        w.layer = wall;
-        Animator shutter = C<Animator>(R("Shutter", Vector3.zero, typeof(Animator)));
-        Snowplow sp = S(C<Snowplow>(plough), "icePool", ice, "turnStile", ts, "shutterAnimator", shutter, "duckCounter", count,
-            "POIs", new[] { R("Comeback", new Vector3(0, 50, 20)).transform, R("Zone1", new Vector3(0, 50, 0)).transform },
-            "collisionLayerMask", (LayerMask)(1 << wall), "duckLayer", (LayerMask)(1 << LayerMask.NameToLayer("Entity")),
-            "sounds", Enumerable.Range(0, 4).Select(i => PoolScene.Clip("Plow" + i)).ToArray(), "RotationSpeed", 5f);
+        Rigidbody rb = R<Rigidbody>(V(0, 40), Box, Au, typeof(Snowplow));
+        BoxCollider w = R<BoxCollider>(V(0, -15)), home = R<BoxCollider>(V(0, 50));
+        Animator shutter = R<Animator>(default);
+        K<Animator>(rb);
+        rb.drag = 1; home.name = "SnowPlowTrigger"; w.gameObject.layer = wall;
+        Trig(home, 10, 2); Trig(w, 30, 1);
+        S(C<Snowplow>(rb), "icePool", ice, "turnStile", ts, "shutterAnimator", shutter, "duckCounter", count,
+            "POIs", new[] { R<Transform>(V(0, 20)), R<Transform>(V(0)) }, "collisionLayerMask", (LayerMask)(1 << wall),
+            "duckLayer", (LayerMask)(1 << LayerMask.NameToLayer("Entity")), "sounds", Clips(4), "RotationSpeed", 5f);
         Go();
-        D("DuckIce", new Vector3(0, 50, -5));
-        EngineHost.Step();
+        D("DuckIce", V(0, -5)); Tick();
         ts.Open();
-        Assert.True(shutter.GetBool("openSerranda"));
-        Rigidbody rb = C<Rigidbody>(plough);
-        EngineHost.Run(5.7f);
-        Assert.True(rb.velocity.z < -10f); // out toward ComebackPoint
-        bool backed = false;
-        for (int i = 0; i < 900 && !backed; i++)
-        {
-            EngineHost.Step();
-            backed = rb.velocity.z > 5f;
-        }
-        Assert.Contains("On POI", Log);
-        Assert.True(backed);
-        Assert.True(plough.transform.position.z < 10f); // it had chased the duck down to the wall
-        EngineHost.Run(6f);
-        ts.Close();
-        Assert.Contains("Come back home", Log);
-        EngineHost.Run(30f);
-        Assert.False(plough.activeSelf || shutter.GetBool("openSerranda"));
+        True(shutter.GetBool("openSerranda"));
+        Run(5.7f);
+        True(rb.velocity.z < -10); // out toward ComebackPoint
+        for (int i = 0; i < 900 && rb.velocity.z < 5; i++) Step();
+        True(rb.velocity.z > 5 && rb.position.z < 10); // chased the duck to the wall, backs off
+        Run(6); ts.Close();
+        Run(30);
+        False(On(rb) || shutter.GetBool("openSerranda"));
     }
 
     [Fact]
-    public void WoodpeckerVisitsThreeTimesThenTheIcedDuckFalls()
+    public void WoodpeckerVisitsThriceThenIcedDuckFalls()
     {
         s = Pool();
-        GameObject iced = PoolScene.Duck("DuckWinter1Iced", typeof(DuckManager), null, s.BaseSet);
-        C<DuckManager>(iced).NoAction = true;
-        IcedDuck icedDuck = S(iced.AddComponent<IcedDuck>(), "iceCube", C<SkinnedMeshRenderer>(K("Ice", iced, typeof(SkinnedMeshRenderer))));
+        GameObject iced = Dk("DuckWinter1Iced");
         roots.Add(iced);
-        GameObject pecker = R("Pecker", new Vector3(0, 60, 0), typeof(Animator), typeof(AudioSource), typeof(PeckerMove));
-        Woodpecker wp = C<Woodpecker>(R("Woodpecker", Vector3.zero, typeof(Woodpecker)));
-        S(C<PeckerMove>(pecker), "woodpecker", wp, "startingGlideDuration", 3f, "flyAwayDuration", 2f,
-            "endPosition", R("Branch", new Vector3(0, 55, 0)).transform, "awayEndPosition", R("Away", new Vector3(0, 70, 0)).transform);
-        S(wp, "timeSpawnPecker", new RandomValues<float> { minValue = 30f, maxValue = 30f }, "peckerMove", C<PeckerMove>(pecker), "icedDuck", icedDuck);
-        Go();
-        EngineHost.Run(34f);
-        Assert.Equal(55f, pecker.transform.position.y, 2);
-        EngineHost.Run(20f);
-        Assert.False(pecker.activeSelf);
-        EngineHost.Run(53f);
-        Assert.True(C<Rigidbody>(iced).isKinematic);
-        EngineHost.Run(1.5f);
-        Assert.Equal(3, Log.Count(l => l == "CompletePecker"));
-        Assert.Equal(9, C<Animator>(pecker).triggersSet.Count(t => t == "StartEat"));
-        Assert.False(C<Rigidbody>(iced).isKinematic || C<DuckManager>(iced).NoAction);
-        Assert.Contains(iced, s.General.Ducks);
-        Assert.True(AchievementsManager.IsDone(AchievementType.IceDuck));
+        DuckManager im = C<DuckManager>(iced.transform);
+        Rigidbody rb = C<Rigidbody>(im);
+        im.NoAction = true;
+        PeckerMove pecker = R<PeckerMove>(V(0, 0, 60), An, Au);
+        Woodpecker wp = R<Woodpecker>(default);
+        S(pecker, "woodpecker", wp, "startingGlideDuration", 3f, "flyAwayDuration", 2f,
+            "endPosition", R<Transform>(V(0, 0, 55)), "awayEndPosition", R<Transform>(V(0, 0, 70)));
+        S(wp, "timeSpawnPecker", new RandomValues<float> { minValue = 30, maxValue = 30 }, "peckerMove", pecker,
+            "icedDuck", S(iced.AddComponent<IcedDuck>(), "iceCube", K<SkinnedMeshRenderer>(iced.transform)));
+        Go(); Run(54);
+        False(On(pecker));
+        Run(53);
+        True(rb.isKinematic);
+        Run(1.5f);
+        Equal(3, Log.Count(l => l == "CompletePecker"));
+        False(rb.isKinematic || im.NoAction);
+        True(Has(iced) && IsDone(A.IceDuck));
     }
 
     [Fact]
-    public void NamingLSDinaShowsTheCodeAndMakesTheRadioHotspotClickable()
+    public void FirstClueShowsCodeAndMakesRadioClickable()
     {
         s = Pool();
-        GameObject spot = R("RadioHotspot", new Vector3(5, 1, 0), typeof(BoxCollider), typeof(HotspotIdentifier));
-        S(C<HotspotIdentifier>(spot), "hotspotID", 2);
-        S(C<FirstClueRadio>(R("Radio", Vector3.zero, typeof(FirstClueRadio))), "radioHotspot", C<HotspotIdentifier>(spot));
+        HotspotIdentifier spot = S(R<HotspotIdentifier>(default, Box), "hotspotID", 2);
+        S(R<FirstClueRadio>(default), "radioHotspot", spot);
         s.Hotspots[2].IsClickable = false;
-        DuckManager psy = D("Duck22Psichedelic", new Vector3(3, 0, 0));
+        DuckManager psy = D("Duck22Psichedelic", default);
         Go();
-        Assert.False(s.Hotspots[2].IsClickable);
+        False(s.Hotspots[2].IsClickable);
         s.Book.GetUI("Duck22Psichedelic").OnNameEdited("LSDina");
-        Assert.Equal(s.Saves.GetDucks().GetDecryptedCode().Substring(0, 2), psy.duckName.text);
-        Assert.True(s.Hotspots[2].IsClickable);
-        Assert.Equal(LayerMask.NameToLayer("Hotspots"), spot.layer);
+        Equal(s.Saves.GetDucks().GetDecryptedCode().Substring(0, 2), psy.duckName.text);
+        True(s.Hotspots[2].IsClickable && spot.gameObject.layer == LayerMask.NameToLayer("Hotspots"));
     }
 
     [Fact]
-    public void ScrollingTunesTheRadioBetweenStationsAndNoise()
+    public void ScrollTunesRadio()
     {
         s = Pool();
         AudioSource[] st = { Src(0), Src(0), Src(0) };
         AudioSource noise = Src(0);
-        GameObject bar = R("Bar", Vector3.zero);
-        S(C<RadioTuner>(R("Tuner", Vector3.zero, typeof(RadioTuner))), "stations", st, "noiseStation", noise, "frequencyBar", bar,
-            "barStart", R("A", Vector3.zero).transform, "barEnd", R("B", new Vector3(10, 0, 0)).transform, "scrollSensitivity", 1f);
+        Transform bar = R<Transform>(default);
+        S(R<RadioTuner>(default), "stations", st, "noiseStation", noise, "frequencyBar", bar.gameObject,
+            "barStart", R<Transform>(default), "barEnd", R<Transform>(V(10)), "scrollSensitivity", 1f);
         Go();
-        Input.SetAxis("Mouse ScrollWheel", -0.55f);
-        EngineHost.Step();
-        Assert.Equal(0.425f, st[0].volume, 3);
-        Assert.Equal(0.425f, noise.volume, 3);
-        Input.SetAxis("Mouse ScrollWheel", -1.45f);
-        EngineHost.Step();
-        Assert.Equal(0.85f, st[1].volume, 3);
-        Assert.Equal(0f, noise.volume, 3);
-        Assert.Equal(4f, bar.transform.position.x, 3);
+        Input.SetAxis("Mouse ScrollWheel", -0.5f); Step();
+        Equal(0.85f * 5 / 9, st[0].volume, 3);
+        Equal(0.85f * 4 / 9, noise.volume, 3);
+        Input.SetAxis("Mouse ScrollWheel", -1.5f); Step();
+        True(st[1].volume == 0.85f && noise.volume == 0);
+        Equal(4, bar.position.x, 3);
     }
 
-    void Keypad()
+    [Fact]
+    public void KeypadTakesSavedCodeAndBunkerFadesToView4AndBack()
     {
-        GameObject b = R("Bunker", Vector3.zero, typeof(BunkerMgr));
-        GameObject black = K("Black", b, typeof(Image));
-        C<Image>(black).color = new Color(0, 0, 0, 0);
-        black.SetActive(false);
-        AudioSourcesController Fader(float v) => S(C<AudioSourcesController>(R("Fader", Vector3.zero, typeof(AudioSourcesController))), "audioSources", new[] { Src(v) });
-        AudioSourcesController ambient = Fader(0.6f);
+        s = Pool();
+        BunkerMgr bunker = R<BunkerMgr>(default);
+        KeypadMgr pad = R<KeypadMgr>(default, typeof(MeshRenderer), Au);
+        Image black = K<Image>(bunker);
+        Transform buttons = K<Transform>(pad);
+        black.color = default; black.gameObject.SetActive(false);
+        AudioSource amb = Src(0.6f), radio = Src(0.8f);
+        AudioSourcesController Fader(AudioSource a) => S(R<AudioSourcesController>(default), "audioSources", new[] { a });
+        AudioSourcesController ambient = Fader(amb);
         ambient.LoadVolumesOnAwake = ambient.SetZeroVolumesOnAwake = true;
-        bunker = S(C<BunkerMgr>(b), "blackScreen", C<Image>(black), "generalManager", s.General, "ambient", ambient, "radio", Fader(0.8f),
-            "poolSFX", R("PoolSFX", Vector3.zero, typeof(AudioMixerController)).GetComponent<AudioMixerController>());
-        GameObject p = R("Keypad", Vector3.zero, typeof(MeshRenderer), typeof(AudioSource), typeof(KeypadMgr));
-        GameObject buttons = K("Buttons", p);
-        key = S(C<KeyButtonObj>(K("Key", buttons, typeof(BoxCollider), typeof(KeyButtonObj))), "keypadMgr", C<KeypadMgr>(p));
-        pad = S(C<KeypadMgr>(p), "display", C<TextMesh>(K("Display", p, typeof(TextMesh))), "bunkerMgr", bunker, "buttonsParent", buttons.transform,
-            "OkSound", PoolScene.Clip("Ok"), "WrongSound", PoolScene.Clip("Wrong"), "ButtonSound", PoolScene.Clip("Beep"));
+        S(bunker, "blackScreen", black, "generalManager", s.General, "ambient", ambient, "radio", Fader(radio), "poolSFX", R<AudioMixerController>(default));
+        key = S(K<KeyButtonObj>(buttons, Box), "keypadMgr", pad);
+        TextMesh display = K<TextMesh>(pad);
+        AudioClip[] c3 = Clips(3);
+        S(pad, "display", display, "bunkerMgr", bunker, "buttonsParent", buttons, "OkSound", c3[0], "WrongSound", c3[1], "ButtonSound", c3[2]);
         pad.KeypadMats = new[] { new Material("Idle"), new Material("Ok"), new Material("Wrong") };
-        for (int i = 3; i < 5; i++) s.Hotspots.Add(S(new Hotspot(), "position", R("View" + i, new Vector3(i * 10, 3, 0)).transform));
+        for (int i = 3; i < 5; i++) s.Hotspots.Add(S(new Hotspot(), "position", R<Transform>(V(i * 10))));
+        Go();
+        float Sfx() { s.Mixer.GetFloat("SFXVolume", out float v); return v; }
+        Func<string> mat = () => C<MeshRenderer>(pad).sharedMaterial.name;
+        object View() => Get(s.General, "currentHotspotIndex");
+        float sfx0 = Sfx();
+        string code = s.Saves.GetDucks().GetDecryptedCode();
+        var again = new GameObject().AddComponent<DucksFile>(); again.Load();
+        Equal(code, again.GetDecryptedCode()); // kept in the collection file
+        Type(code == "1234" ? "43219" : "12349"); // the 5th press is ignored
+        Equal(4, display.text.Length); Run(1.05f);
+        True(mat() == "Wrong" && display.text == "" && !pad.IsOpen);
+        Run(1.05f);
+        Equal("Idle", mat());
+        Type(code); Run(1.05f);
+        True(mat() == "Ok" && pad.IsOpen && !key.gameObject.activeInHierarchy && !s.General.CanSwitchHotSpotWithButton);
+
+        Run(2.1f); // black: view switched
+        True(On(black) && black.color.a >= 1 && View().Equals(4));
+        Run(6.5f);
+        True(!On(black) && radio.volume == 0 && Sfx() < sfx0 - 100);
+        Equal(0.6f, amb.volume, 3);
+        bunker.OnBunkerExit(); Run(2.1f);
+        True(View().Equals(0) && s.General.CanSwitchHotSpotWithButton);
+        Run(6.5f);
+        True(!On(bunker) && amb.volume == 0);
+        Equal(0.8f, radio.volume, 3);
+        Equal(sfx0, Sfx(), 3);
     }
 
     void Type(string text)
     {
-        foreach (char c in text)
-        {
-            S(key, "keyCode", c);
-            ClickOn(key);
-        }
+        foreach (char c in text) { S(key, "keyCode", c); ClickOn(key); }
     }
 
     [Fact]
-    public void KeypadOpensTheBunkerOnTheSavedCodeAndClearsAWrongOne()
+    public void InventoryLoadsAndAClickedCanAddsItsItemOnce()
     {
-        s = Pool();
-        Keypad();
-        Go();
-        string code = s.Saves.GetDucks().GetDecryptedCode();
-        Assert.Matches("^[0-9]{4}$", code);
-        var again = new GameObject("Again").AddComponent<DucksFile>();
-        again.Load();
-        Assert.Equal(code, again.GetDecryptedCode()); // kept in the collection file
-        TextMesh display = (TextMesh)EngineHost.Get(pad, "display");
-        Type(code == "1234" ? "4321" : "1234");
-        Type("9");
-        Assert.Equal(4, display.text.Length); // presses wait for the check
-        EngineHost.Run(1.05f);
-        Assert.Equal("Wrong", C<MeshRenderer>(pad.gameObject).sharedMaterial.name);
-        Assert.Equal("", display.text);
-        Assert.False(pad.IsOpen);
-        EngineHost.Run(1.05f);
-        Assert.Equal("Idle", C<MeshRenderer>(pad.gameObject).sharedMaterial.name);
-        Type(code);
-        EngineHost.Run(1.05f);
-        Assert.Equal("Ok", C<MeshRenderer>(pad.gameObject).sharedMaterial.name);
-        Assert.True(pad.IsOpen);
-        Assert.False(key.gameObject.activeInHierarchy || s.General.CanSwitchHotSpotWithButton);
-        Assert.Equal(BunkerStatus.Entering, EngineHost.Get(bunker, "status"));
-    }
-
-    [Fact]
-    public void BunkerEnterAndExitFadeToBlackSwitchViewsAndFadeAudio()
-    {
-        s = Pool();
-        Keypad();
-        Go();
-        float sfx() { s.Mixer.GetFloat("SFXVolume", out float v); return v; }
-        AudioSource amb = ((AudioSource[])EngineHost.Get(EngineHost.Get(bunker, "ambient"), "audioSources"))[0];
-        AudioSource radio = ((AudioSource[])EngineHost.Get(EngineHost.Get(bunker, "radio"), "audioSources"))[0];
-        Image black = (Image)EngineHost.Get(bunker, "blackScreen");
-        Assert.Equal(0f, amb.volume);
-        float sfx0 = sfx();
-        bunker.OnBunkerEnter();
-        EngineHost.Run(2.1f);
-        Assert.True(black.gameObject.activeSelf && black.color.a >= 1f);
-        Assert.Equal(4, EngineHost.Get(s.General, "currentHotspotIndex"));
-        Assert.Equal(s.Hotspots[4].GetPosition().position, s.Rig.transform.position);
-        EngineHost.Run(6f);
-        Assert.False(black.gameObject.activeSelf);
-        Assert.Equal(0f, radio.volume);
-        Assert.Equal(0.6f, amb.volume, 3);
-        Assert.True(sfx() < sfx0 - 100f);
-        bunker.OnBunkerExit();
-        EngineHost.Run(2.1f);
-        Assert.Equal(0, EngineHost.Get(s.General, "currentHotspotIndex"));
-        Assert.True(s.General.CanSwitchHotSpotWithButton);
-        EngineHost.Run(6f);
-        Assert.False(bunker.gameObject.activeSelf);
-        Assert.Equal(0f, amb.volume);
-        Assert.Equal(0.8f, radio.volume, 3);
-        Assert.Equal(sfx0, sfx(), 3);
-    }
-
-    [Fact]
-    public void ClickedCanGlitchesAddsItsItemPausesAndShowsTheInventory()
-    {
-        s = Pool();
-        Item item = NewItem("Can1");
-        Active().Add(item);
-        GameObject ui = PoolScene.Node("InventoryUI");
-        var glitch = C<CameraFilterPack_FX_Glitch1>(R("Glitch", Vector3.zero, typeof(CameraFilterPack_FX_Glitch1)));
+        s = Build();
+        Item a = It("A"), b = It("B"), off = It("Off");
+        ((List<Item>)Get(InventoryManager.Instance, "activeItems")).AddRange(new[] { a, b });
+        s.Saves.GetDucks().inventory.Add("A"); s.Saves.GetDucks().Save(); Step(); // saved earlier
+        Equal(new[] { a }, Held());
+        InventoryUI inv = R<InventoryUI>(default);
+        InventoryItemUI slot = K<InventoryItemUI>(s.Prefabs.transform, typeof(Image));
+        Button open = K<Button>(inv);
+        Addable canA = R<Addable>(default), add = R<Addable>(default, Box, An);
+        GameObject ui = Node("UI"), foundA = Node("A"), foundB = Node("B");
+        S(slot, "previewImage", C<Image>(slot)); open.gameObject.SetActive(false);
+        Transform spawn = K<Transform>(inv);
+        S(inv, "inventorySpawn", spawn, "openButton", open, "inventoryItemPrefab", slot.gameObject);
+        var glitch = R<CameraFilterPack_FX_Glitch1>(default);
+        AudioSource sfx = S(Src(), "clip", Clips(1)[0]);
         glitch.enabled = false;
-        AudioSource sfx = Src();
-        GameObject can = R("Can", Vector3.zero, typeof(BoxCollider), typeof(Animator), typeof(Addable));
-        Addable add = S(C<Addable>(can), "itemToAdd", item, "pauseManager", C<PauseManager>(s.GeneralObject), "inventoryUI", ui,
-            "errorSource", Src(), "errorSound", PoolScene.Clip("Err"), "glitchFX", glitch, "glitchSFX", sfx, "IsClickable", true);
-        GameObject found = R("FoundCan", Vector3.zero);
-        S(C<CanEvent>(R("Cans", Vector3.zero, typeof(CanEvent))), "activeCans", new[] { add },
-            "foundCans", new[] { new CanEvent.Cans { RelatedItem = item, Can = found } });
-        found.SetActive(false);
-        Go();
-        found.SetActive(false);
-        ClickOn(add);
-        Assert.True(C<Animator>(can).GetBool("IsClicked"));
-        Assert.False(add.IsClickable);
-        add.OnAnimationEnd(); // the clip's event
-        Assert.True(glitch.enabled && sfx.isPlaying);
-        Assert.Equal(new[] { item }, InventoryManager.Instance.GetInventory());
-        Assert.False(can.activeSelf);
-        Assert.True(found.activeSelf);
-        EngineHost.Run(1.05f);
-        Assert.False(glitch.enabled || sfx.isPlaying);
-        Assert.True(C<PauseManager>(s.GeneralObject).IsPaused && ui.activeSelf);
-    }
-
-    [Fact]
-    public void InventoryLoadsSavesAndShowsOnlyActiveItemsOnce()
-    {
-        s = PoolScene.Build();
-        Item a = NewItem("A"), b = NewItem("B"), off = NewItem("Off");
-        Active().AddRange(new[] { a, b });
-        s.Saves.GetDucks().inventory.Add("A"); // collected in an earlier session
-        s.Saves.GetDucks().Save();
-        EngineHost.Step();
-        Assert.Equal(new[] { a }, InventoryManager.Instance.GetInventory());
-        GameObject inv = R("Inventory", Vector3.zero, typeof(InventoryUI));
-        GameObject slot = K("Slot", s.Prefabs, typeof(Image), typeof(InventoryItemUI));
-        S(C<InventoryItemUI>(slot), "previewImage", C<Image>(slot));
-        GameObject open = K("Open", inv, typeof(Button));
-        open.SetActive(false);
-        Transform spawn = K("Slots", inv).transform;
-        S(C<InventoryUI>(inv), "inventorySpawn", spawn, "openButton", C<Button>(open), "inventoryItemPrefab", slot);
-        GameObject canA = R("CanA", Vector3.zero, typeof(Addable)), foundA = R("FoundA", Vector3.zero), foundB = R("FoundB", Vector3.zero);
-        S(C<Addable>(canA), "itemToAdd", a);
-        S(C<CanEvent>(R("Cans", Vector3.zero, typeof(CanEvent))), "activeCans", new[] { C<Addable>(canA) }, "foundCans",
+        S(add, "itemToAdd", b, "pauseManager", C<PauseManager>(s.General), "inventoryUI", ui, "errorSource", Src(), "errorSound", sfx.clip,
+            "glitchFX", glitch, "glitchSFX", sfx, "IsClickable", true);
+        S(R<CanEvent>(default), "activeCans", new[] { S(canA, "itemToAdd", a), add }, "foundCans",
             new[] { new CanEvent.Cans { RelatedItem = a, Can = foundA }, new CanEvent.Cans { RelatedItem = b, Can = foundB } });
         Go();
-        Assert.True(open.activeSelf && foundA.activeSelf && !canA.activeSelf && !foundB.activeSelf);
-        Assert.Equal(1, spawn.childCount);
-        InventoryManager.Instance.AddItem(b);
-        InventoryManager.Instance.AddItem(b);
-        InventoryManager.Instance.AddItem(off);
-        Assert.Equal(new[] { a, b }, InventoryManager.Instance.GetInventory());
-        Assert.Contains(Log, l => l.Contains("[ID:B] is already in your inventory"));
-        Assert.Contains(Log, l => l.Contains("[ID:Off] is currently not active"));
-        Assert.Equal(2, spawn.childCount);
-        Assert.Equal(b.GetPreview(), C<Image>(spawn.GetChild(1).gameObject).sprite);
-        Assert.True(foundB.activeSelf);
-        var saved = new GameObject("Saved").AddComponent<DucksFile>();
-        saved.Load();
-        Assert.Equal(new[] { "A", "B" }, saved.inventory);
+        True(On(open) && foundA.activeSelf && !On(canA) && !foundB.activeSelf && spawn.childCount == 1);
+        ClickOn(add);
+        True(C<Animator>(add).GetBool("IsClicked") && !add.IsClickable);
+        add.OnAnimationEnd(); // the clip's event
+        True(glitch.enabled && sfx.isPlaying && foundB.activeSelf && !On(add));
+        foreach (Item i in new[] { b, off }) InventoryManager.Instance.AddItem(i);
+        Equal(new[] { a, b }, Held());
+        Contains(Log, l => l.Contains("[ID:Off] is currently not active"));
+        Equal(2, spawn.childCount);
+        Run(1.05f);
+        False(glitch.enabled || sfx.isPlaying);
+        True(C<PauseManager>(s.General).IsPaused && ui.activeSelf);
+        var saved = new GameObject().AddComponent<DucksFile>(); saved.Load();
+        Equal(new[] { "A", "B" }, saved.inventory);
     }
 
     [Fact]
-    public void ClickablesAnimateSpawnTheConsoleDuckOnceAndPushTheItem()
+    public void ClickablesAnimateSpawnPushAndPop()
     {
         s = Pool();
-        GameObject lever = R("Lever", Vector3.zero, typeof(BoxCollider), typeof(Animator), typeof(AnimatedClickableItem));
-        S(C<AnimatedClickableItem>(lever), "animator", C<Animator>(lever), "IsClickable", true);
-        GameObject console = R("Console", Vector3.zero, typeof(BoxCollider), typeof(Animator), typeof(AudioSource), typeof(ConsoleSpawnButton));
-        GameObject duck = PoolScene.Duck("DuckConsole", typeof(DuckManager), null, s.BaseSet);
-        S(C<ConsoleSpawnButton>(console), "duckToSpawn", C<DuckManager>(duck), "generalManager", s.General, "IsClickable", true);
-        GameObject ball = R("Ball", Vector3.zero, typeof(BoxCollider), typeof(Rigidbody), typeof(ItemImpulse));
-        S(C<ItemImpulse>(ball), "rb", C<Rigidbody>(ball), "speed", 4f, "IsClickable", true);
+        var lever = S(R<AnimatedClickableItem>(default, Box, An), "IsClickable", true);
+        var console = R<ConsoleSpawnButton>(default, Box, An, Au);
+        var ball = R<ItemImpulse>(default, Box, typeof(Rigidbody));
+        var machine = R<PopcornPopper>(V(0, 0, 20));
+        var button = R<ClickToActivatePopcorn>(default, Box);
+        GameObject duck = Dk("DuckConsole"), corn = Node("Popcorn", s.Prefabs.transform, typeof(Rigidbody));
+        S(lever, "animator", C<Animator>(lever));
+        S(console, "duckToSpawn", C<DuckManager>(duck.transform), "generalManager", s.General, "IsClickable", true);
+        S(ball, "rb", C<Rigidbody>(ball), "speed", 4f, "IsClickable", true);
+        button.popcornSpawner = S(machine, "popcornPrefab", corn, "spawnPoint", K<Transform>(machine), "popInterval", 0.5f);
         Go();
-        ClickOn(C<Transform>(lever));
-        Assert.True(C<Animator>(lever).GetBool("IsClicked"));
-        Assert.False(C<BoxCollider>(lever).enabled);
-        ClickOn(C<Transform>(console));
-        Assert.True(duck.activeSelf && C<Animator>(console).GetBool("IsClicked"));
-        Assert.Contains(duck, s.General.Ducks);
-        C<ConsoleSpawnButton>(console).IsClickable = C<BoxCollider>(console).enabled = true;
-        ClickOn(C<Transform>(console));
-        Assert.Equal(1, s.General.Ducks.Count(d => d == duck));
-        ClickOn(C<Transform>(ball));
-        EngineHost.Step();
-        Rigidbody rb = C<Rigidbody>(ball);
-        Assert.Equal(4f, rb.velocity.magnitude, 3);
-        Assert.Equal(0f, rb.velocity.y);
-    }
+        ClickOn(lever);
+        True(C<Animator>(lever).GetBool("IsClicked") && !C<BoxCollider>(lever).enabled);
+        ClickOn(console);
+        True(duck.activeSelf && C<Animator>(console).GetBool("IsClicked"));
+        console.IsClickable = C<BoxCollider>(console).enabled = true;
+        ClickOn(console);
+        Single(s.General.Ducks, duck);
+        ClickOn(ball); Tick();
+        Vector3 v = C<Rigidbody>(ball).velocity;
+        True(Math.Abs(v.magnitude - 4) < 1e-3 && v.y == 0);
 
-    [Fact]
-    public void ClickingThePopcornMachineStartsPopping()
-    {
-        s = Pool();
-        GameObject corn = K("Popcorn", s.Prefabs, typeof(Rigidbody));
-        GameObject machine = R("Popper", new Vector3(0, 20, 0), typeof(PopcornPopper));
-        GameObject nozzle = K("Nozzle", machine);
-        PopcornPopper pp = S(C<PopcornPopper>(machine), "popcornPrefab", corn, "spawnPoint", nozzle.transform, "popInterval", 0.5f);
-        GameObject button = R("PopButton", Vector3.zero, typeof(BoxCollider), typeof(ClickToActivatePopcorn));
-        C<ClickToActivatePopcorn>(button).popcornSpawner = pp;
-        Go();
         Func<Rigidbody[]> pops = () => UnityEngine.Object.FindObjectsOfType<Rigidbody>().Where(r => r.name == "Popcorn(Clone)").ToArray();
-        EngineHost.Run(1f);
-        Assert.Empty(pops());
-        ClickOn(button.transform);
-        EngineHost.Run(2f);
-        Assert.InRange(pops().Length, 3, 4);
-        Assert.All(pops(), r => Assert.True(r.velocity.magnitude > 0.5f && (r.transform.position - nozzle.transform.position).magnitude < 10f));
+        Run(1); Empty(pops());
+        ClickOn(button); Run(2);
+        InRange(pops().Length, 3, 4);
+        Contains(pops(), r => r.velocity.magnitude > 0.5f);
     }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine.Events
         [NonSerialized] List<Delegate> calls;
         protected List<Delegate> Calls { get { return calls ?? (calls = new List<Delegate>()); } }
         protected Delegate[] Snapshot() { return Calls.ToArray(); } // listeners added or removed during Invoke wait for the next one
-        public void RemoveAllListeners() { Calls.Clear(); }
     }
 
     [Serializable]

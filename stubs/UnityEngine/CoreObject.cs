@@ -294,7 +294,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) => EngineHost.invokes.Add((this, methodName, Time.time + time));
         public void CancelInvoke() => EngineHost.invokes.RemoveAll(i => i.target == this);
         public void CancelInvoke(string methodName) => EngineHost.invokes.RemoveAll(i => i.target == this && i.method == methodName);
-        public bool IsInvoking(string methodName) => EngineHost.invokes.Any(i => i.target == this && i.method == methodName);
 
         public static void print(object message) => Debug.Log(message);
     }

@@ -30,7 +30,6 @@ namespace UnityEngine
 
         public static void Log(object message) => LogHandler?.Invoke(message?.ToString());
         public static void Log(object message, Object context) => Log(message);
-        public static void LogWarning(object message) => LogHandler?.Invoke("Warning: " + message);
         public static void LogError(object message) => LogHandler?.Invoke("Error: " + message);
         public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception exception) => LogHandler?.Invoke("Exception: " + exception);
@@ -62,11 +61,8 @@ namespace UnityEngine
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out string v) ? v : defaultValue;
         public static void SetInt(string key, int value) => Set(key, value.ToString());
         public static void SetFloat(string key, float value) => Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
-        public static void SetString(string key, string value) => Set(key, value);
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
 
         static void Set(string key, string value)
         {

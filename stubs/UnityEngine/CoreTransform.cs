@@ -57,7 +57,6 @@ namespace UnityEngine
         static float Divide(float a, float b) => b == 0f ? 0f : a / b;
 
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {

@@ -16,23 +16,20 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         static Vector3 mouse = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
 
-        static Input() { EngineHost.Resetting += () => { down.Clear(); held.Clear(); axes.Clear(); mouse = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f); }; }
+        static Input() { EngineHost.Resetting += () => { down.Clear(); axes.Clear(); mouse = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f); }; }
 
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-        public static bool GetKey(KeyCode key) { return down.Contains(key) || held.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
         public static Vector3 mousePosition { get { return mouse; } }
 
-        // host-side: a press is "down" for the next frame; HoldKey keeps GetKey true until released.
+        // host-side: a press is "down" for the next frame.
         public static void PressKey(KeyCode key) { down.Add(key); }
         public static void PressMouseButton(int button) { down.Add(KeyCode.Mouse0 + button); }
-        public static void HoldKey(KeyCode key, bool hold) { if (hold) held.Add(key); else held.Remove(key); }
         // host-side: an axis value ("Mouse X", "Mouse Y", "Mouse ScrollWheel", ...) is this frame's movement.
         public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
         public static void SetMousePosition(Vector3 position) { mouse = position; }

@@ -78,9 +78,6 @@ namespace UnityEngine
             float n = Dot(onNormal, onNormal);
             return n < 1e-15f ? zero : onNormal * (Dot(v, onNormal) / n);
         }
-        public static Vector3 ProjectOnPlane(Vector3 v, Vector3 planeNormal) => v - Project(v, planeNormal);
-        public static Vector3 ClampMagnitude(Vector3 v, float maxLength) =>
-            v.sqrMagnitude > maxLength * maxLength ? v.normalized * maxLength : v;
 
         // Angle in degrees between two directions, 0..180.
         public static float Angle(Vector3 from, Vector3 to)
