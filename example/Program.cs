@@ -56,6 +56,7 @@ public class PoolScene
         GameObject duck = Node(id, parent, typeof(Rigidbody), typeof(ConstantForce), typeof(AudioSource), typeof(BoxCollider));
         duck.tag = "duck";
         duck.layer = LayerMask.NameToLayer("Entity");
+        duck.GetComponent<Rigidbody>().drag = 1f; // the water's drag, as the prefabs have it
         Node("Quack", duck.transform, typeof(AudioSource));
         TextMesh label = Node("Name", duck.transform, typeof(TextMesh)).GetComponent<TextMesh>();
         for (int i = 0; i < 5; i++) Node("Buoy" + i, duck.transform, typeof(fx_buoyancy));

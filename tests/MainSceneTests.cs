@@ -14,19 +14,11 @@ public class MainSceneTests : EngineTest
     static bool Quacking(GameObject duck) => duck.transform.GetChild(0).GetComponent<AudioSource>().isPlaying;
     static GeneralManager G => GeneralManager.Instance;
 
-    // The pool scene with water drag on the ducks' bodies, so long runs keep them near the pool.
     static PoolScene Scene(bool step = true)
     {
         PoolScene s = PoolScene.Build();
-        Calm(s.Prefabs);
-        Calm(s.BaseDuck.gameObject);
         if (step) EngineHost.Step();
         return s;
-    }
-
-    static void Calm(GameObject root)
-    {
-        foreach (Rigidbody rb in root.GetComponentsInChildren<Rigidbody>(true)) rb.drag = 1f;
     }
 
     // A set asset whose common ducks are prefabs in the Addressables catalog.
@@ -37,7 +29,6 @@ public class MainSceneTests : EngineTest
         foreach (string id in ids)
         {
             GameObject prefab = PoolScene.Duck(id, typeof(DuckManager), s.Prefabs.transform, set);
-            Calm(prefab);
             Addressables.RegisterAsset(id, prefab);
             entries.Add(new DuckEntry { duckID = id, duckRef = new AssetReference(id) });
         }
@@ -171,7 +162,6 @@ public class MainSceneTests : EngineTest
             GameObject box = PoolScene.Node("Container", d.transform);
             box.layer = LayerMask.NameToLayer("Season_Container");
             season.Add(PoolScene.Set(d.GetComponent<DuckManager>(), "seasonContainer", box));
-            Calm(d);
             d.SetActive(false);
             d.transform.SetParent(parent);
             BookEntry(d.name);

@@ -315,6 +315,7 @@ public class PlayerTests : EngineTest
         DuckManager pushed = Add(s, "Duck2Classic", Vector3.zero), stuck = Add(s, "Duck3Pirate", Vector3.zero, false),
             moving = Add(s, "Duck22Psichedelic", Vector3.zero, false);
         moving.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 2f);
+        moving.GetComponent<Rigidbody>().drag = 0f;
         EngineHost.Run(1.9f);
         Assert.Equal(Vector3.zero, pushed.GetComponent<ConstantForce>().relativeForce);
         EngineHost.Run(0.2f);
