@@ -32,8 +32,8 @@ namespace UnityEngine
 
         public static bool operator ==(Object a, Object b)
         {
-            bool aNull = a is null || a.destroyed, bNull = b is null || b.destroyed;
-            return aNull || bNull ? aNull && bNull : ReferenceEquals(a, b);
+            if (a is null || b is null) return (a is null || a.destroyed) && (b is null || b.destroyed);
+            return ReferenceEquals(a, b);
         }
 
         public static bool operator !=(Object a, Object b) => !(a == b);
