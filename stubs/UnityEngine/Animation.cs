@@ -12,7 +12,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public void SetTrigger(string name) { parameters[name] = true; triggersSet.Add(name); }
-        public void ResetTrigger(string name) { parameters[name] = false; } // host-side too: the controller consuming a trigger
         public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
         public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
         public void Play(string stateName, int layer = -1) { currentState = stateName; }

@@ -62,11 +62,7 @@ namespace UnityEngine
         public Vector3 force, relativeForce, torque, relativeTorque;
     }
 
-    public class SpringJoint : Component
-    {
-        public Rigidbody connectedBody;
-        public float spring = 10f;
-    }
+    public class SpringJoint : Component { }
 
     public class Collider : Component
     {
