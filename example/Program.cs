@@ -118,8 +118,9 @@ public class PoolScene
         // The pool scene.
         GameObject enviro = Node("Enviro", null, typeof(EnviroManager));
         s.Rig = Node("CameraRig", null, typeof(SmoothMouseLook));
-        s.Camera = Node("Main Camera", s.Rig.transform, typeof(Camera), typeof(Suimono_UnderwaterFog));
+        s.Camera = Node("Main Camera", s.Rig.transform, typeof(Camera), typeof(Suimono_UnderwaterFog), typeof(AudioSource), typeof(screenshot));
         s.Camera.tag = "MainCamera";
+        s.Camera.GetComponent<AudioSource>().clip = Clip("Shutter");
         s.Camera.transform.localPosition = new Vector3(0f, 1f, -10f);
         Set(s.Rig.GetComponent<SmoothMouseLook>(), "camTarget", s.Camera);
         s.HighlightObject = Node("Highlight", null, typeof(HighlightManager));

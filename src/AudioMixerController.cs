@@ -20,6 +20,7 @@ public class AudioMixerController : MonoBehaviour
         minVolume = Mathf.Log(0.001f) * 20f;
         //LOADS FROM AUDIO MIXER INSTANCE
         sfxMixer = AudioMixers.instance.sfxMixer;
+        enabled = false;
     }
     //LOADS CURRENT VOLUME FOR DYNAMIC FADE
     void LoadStartingVolume()

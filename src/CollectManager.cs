@@ -8,7 +8,8 @@ public class CollectManager : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-
+        for (int i = 0; i < DuckImages.Count; i++)
+            if (PlayerPrefs.GetInt("Duck" + i) == 1) DuckImages[i].SetActive(true);
     }
 
     /// <summary>

@@ -163,11 +163,13 @@ public class CyborgDuck : DuckManager
             case "flamingo":
                 if (hit.transform.gameObject != lastDetectedObject)
                 {
+                    lastDetectedObject = hit.transform.gameObject;
                     scanningGrid.TargetText.ClearText();
                     scanningGrid.TargetText.TextToCompose = "TARGET ACQUIRED:\nFlamingo";
                     scanningGrid.SetTargetSprite(TargetSpriteType.Flamingo);
                     scanningGrid.TargetSprite.transform.parent.gameObject.SetActive(true);
                     highlightManager.SwitchesCollider(hit.transform);
+                    scanningGrid.TargetInfoText.ClearText();
                     return true;
                 }
                 break;

@@ -80,17 +80,19 @@ public class DuckManager : MonoBehaviour, IForceStayUp
     {
         ConstantForce cForce = GetComponent<ConstantForce>();
         yield return new WaitForSeconds(2f);
-        cForce.relativeForce = new Vector3(Random.Range(-2f, 2f), 0, Random.Range(-2f, 2f));
+        Vector3 push = new Vector3(Random.Range(-2f, 2f), 0, Random.Range(-2f, 2f));
+        cForce.relativeForce = push;
         yield return new WaitForSeconds(2f);
-        cForce.relativeForce = Vector3.zero;
+        if (cForce.relativeForce == push) cForce.relativeForce = Vector3.zero;
     }
 
     IEnumerator AddRandForce()
     {
         ConstantForce cForce = GetComponent<ConstantForce>();
-        cForce.relativeForce = new Vector3(Random.Range(-2f, 2f), 0, Random.Range(-2f, 2f));
+        Vector3 push = new Vector3(Random.Range(-2f, 2f), 0, Random.Range(-2f, 2f));
+        cForce.relativeForce = push;
         yield return new WaitForSeconds(3f);
-        cForce.relativeForce = Vector3.zero;
+        if (cForce.relativeForce == push) cForce.relativeForce = Vector3.zero;
     }
 
     /// <summary>

@@ -58,6 +58,7 @@ public class SaveSlot : Button
             saveTime.text = "";
             saveMap.text = emptyString.GetLocalizedString();
             savedDucks.text = "";
+            hasSave = false;
         }
     }
     public void PressLoad()

@@ -50,6 +50,7 @@ public class SettingsFile : MonoBehaviour
             vSyncIndex = 1;
             windowed = false;
             showNamed = true;
+            cinematicCameraFix = true;
             cinematicCamera = true;
             languageIndex = -1;
         }

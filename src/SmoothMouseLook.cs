@@ -102,7 +102,7 @@ public class SmoothMouseLook : MonoBehaviour
         else if (!AutoCameraEnabled)
         {
             idleTimer += Time.deltaTime;
-            if (idleTimer >= IdleTimeToAutoCamera && GeneralManager.Instance.CanStartAutocamera && Saves.instance.GetSettings().cinematicCamera)
+            if (idleTimer >= IdleTimeToAutoCamera && GeneralManager.Instance.CanStartAutocamera && GeneralManager.Instance.CanSwitchHotSpotWithButton && Saves.instance.GetSettings().cinematicCamera)
             {
                 AutoCameraEnabled = true;
             }

@@ -34,6 +34,7 @@ public class TextComposer : MonoBehaviour
     protected void OnTextChanged()
     {
         targetText.text = "";
+        StopAllCoroutines();
         StartCoroutine(Compose());
     }
 

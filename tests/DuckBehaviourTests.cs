@@ -39,7 +39,7 @@ public class DuckBehaviourTests : EngineTest
     static void Step() => EngineHost.Step();
     static void At(Component c, float x, float z = 0) => c.transform.position = new Vector3(x, 0, z);
     static LayerMask Entity => 1 << LayerMask.NameToLayer("Entity");
-    screenshot Shooter() { s.Camera.AddComponent<AudioSource>(); return s.Camera.AddComponent<screenshot>(); }
+    screenshot Shooter() => s.Camera.GetComponent<screenshot>();
 
     // Right click for selection mode, mouse at the screen centre: returns the point a click hits.
     static Vector3 Aim()
@@ -138,7 +138,7 @@ public class DuckBehaviourTests : EngineTest
         Set(grid, "TargetText", T(), "TargetInfoText", T(), "TargetSprite", N<Image>(N("Frame", g).transform), "scanningLine", N("Line", g), "flamingoSprite", flamingoPic);
         var c = D<CyborgDuck>(20); var ghost = D<GhostDuck>(40, "DLC3Duck4Ghost"); MeshRenderer mesh = Body(c), ghostMesh = Body(ghost);
         AudioSource src = Src(c); c.EmissiveMat = new Material("glow"); Set(c, "detectMask", Entity, "cyborgMesh", mesh, "cyborgSource", src);
-        Set(ghost, "meshRenderer", ghostMesh); On(ui, vol, std, ghost, c); s.General.AddDuck(c, "Cyborg", false); Rb(c).isKinematic = true;
+        Set(ghost, "meshRenderer", ghostMesh); M(ghost).ScannedInfo = "Likes parrots"; On(ui, vol, std, ghost, c); s.General.AddDuck(c, "Cyborg", false); Rb(c).isKinematic = true;
         c.transform.position = Aim(); Click(); Vector3 ahead = c.transform.position + new Vector3(0, -0.5f, 10);
         ghost.transform.position = ahead; Run(2.1f);
         True(s.Camera.transform.position == c.transform.position + new Vector3(0, 1.5f, 3) && src.isPlaying && vol.enabled && !std.enabled);
@@ -149,7 +149,8 @@ public class DuckBehaviourTests : EngineTest
         At(ghost, 40); var flamingo = Node("Flamingo", null, typeof(BoxCollider));
         flamingo.tag = "flamingo"; flamingo.layer = LayerMask.NameToLayer("Entity");
         flamingo.transform.position = ahead; flamingo.SetActive(true); Run(7.5f);
-        Equal("TARGET ACQUIRED:\nFlamingo", shown.text);
+        Equal("TARGET ACQUIRED:\nFlamingo", shown.text); Equal("", g.GetChild(1).GetComponent<Text>().text);
+        for (int i = 0; i < 8; i++) { Run(1f); Equal("TARGET ACQUIRED:\nFlamingo", shown.text); } // kept, not typed again
         True(grid.TargetSprite.sprite == flamingoPic && outline.OutlinedTarget == flamingo.transform);
         Night(true); Step();
         Same(c.EmissiveMat, mesh.sharedMaterial);

@@ -159,7 +159,7 @@ public class DuckEventTests : EngineTest
     {
         GameObject d = D(typeof(Animator), typeof(MeshRenderer));
         var u = d.AddComponent<UfoDuck>();
-        u.TimeEvent = 1; u.ForceToApply = 5; u.FadeMat = new Material("Fade"); On(d);
+        u.TimeEvent = 1; u.ForceToApply = 5; u.FadeMat = new Material("Fade"); M(d).NoRandForceOnStart = false; On(d); // pushed from 2 s to 4 s
         Run(1.5f); False(s.Ufo.activeSelf || u.EventStarted);
         EnviroManager.instance.Time.hours = 22;
         Run(1); True(u.EventStarted && s.Ufo.activeSelf);

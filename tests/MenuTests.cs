@@ -83,9 +83,9 @@ public class MenuTests : EngineTest
         GameObject group = Node("Group", null, typeof(AudioSource), typeof(AudioSource), typeof(AudioSourcesController));
         Set(src.GetComponent<AssignMixer>(), "audioType", AssignMixer.AudioType.Music); AudioSource[] s = group.GetComponents<AudioSource>(); s[1].volume = 0.4f;
         var sources = Set(group.GetComponent<AudioSourcesController>(), "audioSources", s, "LoadVolumesOnAwake", true, "SetZeroVolumesOnAwake", true);
-        src.SetActive(true); group.SetActive(true); Step();
+        mixer.SetFloat("SFXVolume", -10f); src.SetActive(true); group.SetActive(true); Step(); // the first frame keeps the volume
         Assert.Equal((0f, AudioMixers.instance.musicMixer), (s[0].volume, src.GetComponent<AudioSource>().outputAudioMixerGroup));
-        var fade = src.GetComponent<AudioMixerController>(); mixer.SetFloat("SFXVolume", -10f); fade.StartFadeDown(1f); Run(1.1f);
+        var fade = src.GetComponent<AudioMixerController>(); fade.StartFadeDown(1f); Run(1.1f);
         Assert.Equal((Mathf.Log(0.001f) * 20f, false), (Vol(mixer, "SFXVolume"), fade.enabled));
         fade.StartFadeUp(1f); sources.StartFadeUp(1f); Run(1.1f); Assert.Equal((-10f, 1f, 0.4f), (Vol(mixer, "SFXVolume"), s[0].volume, s[1].volume));
     }
@@ -94,8 +94,8 @@ public class MenuTests : EngineTest
     public void SettingsLoadIntoTheMenuAndAreSaved()
     {
         SettingsFile f = MakeSaves().GetSettings(); AudioMixer mixer = Mixers(); AddLocale("en-US"); Locale it = AddLocale("it-IT");
-        (f.musicVolume, f.sfxVolume, f.windowed, f.showNamed, f.cinematicCameraFix, f.cinematicCamera, f.resIndex, f.languageIndex) =
-            (0.5f, 0.25f, true, false, true, false, 1, 1);
+        f.Load(); // no file yet
+        (f.musicVolume, f.sfxVolume, f.windowed, f.showNamed, f.cinematicCamera, f.resIndex, f.languageIndex) = (0.5f, 0.25f, true, false, false, 1, 1);
         f.Save(); GameObject menu = Node("Menu", null, typeof(SettingsManager)); var m = menu.GetComponent<SettingsManager>(); var t = new List<Toggle>();
         foreach (string n in new[] { "fullscreen", "showNames", "cinematicCamera" })
         {
@@ -137,6 +137,7 @@ public class MenuTests : EngineTest
         save.stageID = null; slot.PressLoad(); Assert.Equal((false, true, true, "WinterStage"), (menu.activeSelf, loading.activeSelf, save.isLoading, save.stageID));
 
         File.Move(Path.Combine(DataPath, "SaveSlot2.sav"), Path.Combine(DataPath, "SaveSlot.sav")); // an old save's name
+        loading.SetActive(false); slot.Populate(); slot.PressLoad(); Assert.Equal(("Empty", false), (tx[1].text, loading.activeSelf));
         SaveSystem.ConvertSave(); Assert.True(SaveSystem.SaveExists(0) && SaveSystem.CheckSaves()); SaveSystem.Delete(0); Assert.False(SaveSystem.SaveExists(0));
         DucksFile ducks = Saves.instance.GetDucks(); // the collection file
         ducks.ducksFound.Add("D2"); ducks.Save(); ducks.Load(); Assert.Equal("D2", ducks.ducksFound.Single());
@@ -191,6 +192,8 @@ public class MenuTests : EngineTest
         typer.SetActive(true); Step(); content.transform.GetChild(2).GetComponent<Button>().Select();
         Set(list.GetComponent<ScrollRectAutoScroll>(), "numColumns", 2).UpdateElement(); Assert.Equal(0.5f, rect.verticalNormalizedPosition); // row 1 of rows 0-2
         Run(0.12f); Assert.Equal("Hi", typed.text); Run(0.6f); Assert.Equal("Yo", typed.text);
+        var composer = typer.GetComponent<TextComposer>(); composer.TextToCompose = "Ab"; Run(0.06f); composer.TextToCompose = "Cd"; Run(0.12f);
+        Assert.Equal("Cd", typed.text);
 
         PoolScene scene = Pool(); GameObject bar = scene.Cooldown.transform.parent.gameObject, counter = Node("Count", scene.Counter.transform);
         var hover = Set(scene.Counter.gameObject.AddComponent<ShowCounterButton>(), "toHide", bar, "toShow", counter); hover.OnPointerEnter(null);
@@ -205,11 +208,10 @@ public class MenuTests : EngineTest
         Directory.CreateDirectory(Path.Combine(DataPath, "Pictures"));
         try
         {
-            PlayerPrefs.SetInt("numfoto", 4); GameObject cam = Node("Cam", null, typeof(Camera), typeof(AudioSource), typeof(screenshot));
-            GameObject ghost = Node("Ghost", null, typeof(MeshRenderer), typeof(GhostDuck)); cam.tag = "MainCamera";
-            MeshRenderer mesh = ghost.GetComponent<MeshRenderer>(); Set(ghost.GetComponent<GhostDuck>(), "meshRenderer", mesh); cam.SetActive(true);
+            PlayerPrefs.SetInt("numfoto", 4); PoolScene s = Pool(); GameObject ghost = Node("Ghost", null, typeof(MeshRenderer), typeof(GhostDuck));
+            MeshRenderer mesh = ghost.GetComponent<MeshRenderer>(); Set(ghost.GetComponent<GhostDuck>(), "meshRenderer", mesh);
             ghost.SetActive(true); Step(); Press(KeyCode.P); Assert.Equal((5, false), (PlayerPrefs.GetInt("numfoto"), mesh.enabled));
-            cam.GetComponent<screenshot>().DisableDucksAfterScreenShoot = false; // as the cyborg view does
+            s.Camera.GetComponent<screenshot>().DisableDucksAfterScreenShoot = false; // as the cyborg view does
             Press(KeyCode.P); string file = Log.Last().Substring("Took screenshot to: ".Length);
             Assert.Equal((true, "photo6.png"), (mesh.enabled, file.Split('\\').Last()));
             Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(file).Take(4));

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Enviro;
 using Suimono.Core;
@@ -325,15 +326,19 @@ public class PoolEnvironmentTests : EngineTest
     [Fact]
     public void CollectingADuckShowsItsPictureAndIsSaved()
     {
-        PoolScene s = Pool();
-        var images = Enumerable.Range(0, 3).Select(i => Node("Picture" + i, s.GeneralObject.transform)).ToList();
-        images.ForEach(i => i.SetActive(false));
-        CollectManager collect = s.GeneralObject.GetComponent<CollectManager>();
-        collect.DuckImages.AddRange(images);
-        collect.CollectDuck(1);
+        List<GameObject> Open() // the pool scene with its three pictures, off
+        {
+            PoolScene s = PoolScene.Build();
+            var images = Enumerable.Range(0, 3).Select(i => Node("Picture" + i, s.GeneralObject.transform)).ToList();
+            images.ForEach(i => i.SetActive(false));
+            s.GeneralObject.GetComponent<CollectManager>().DuckImages.AddRange(images);
+            EngineHost.Step();
+            return images;
+        }
+        List<GameObject> images = Open();
+        Object.FindObjectOfType<CollectManager>().CollectDuck(1);
         Assert.Equal(new[] { false, true, false }, images.Select(i => i.activeSelf));
-        EngineHost.Reset();
-        Assert.Equal(1, PlayerPrefs.GetInt("Duck1"));
-        Assert.False(PlayerPrefs.HasKey("Duck0"));
+        EngineHost.Reset(); // a restart
+        Assert.Equal(new[] { false, true, false }, Open().Select(i => i.activeSelf));
     }
 }

@@ -236,11 +236,10 @@ public class WinterAndBunkerTests : EngineTest
         S(pad, "display", display, "bunkerMgr", bunker, "buttonsParent", buttons, "OkSound", c3[0], "WrongSound", c3[1], "ButtonSound", c3[2]);
         pad.KeypadMats = new[] { new Material("Idle"), new Material("Ok"), new Material("Wrong") };
         for (int i = 3; i < 5; i++) s.Hotspots.Add(S(new Hotspot(), "position", R<Transform>(V(i * 10))));
-        Go();
+        s.Mixer.SetFloat("SFXVolume", -13.86f); float sfx0 = Sfx(); Go(); // the player's volume
         float Sfx() { s.Mixer.GetFloat("SFXVolume", out float v); return v; }
         Func<string> mat = () => C<MeshRenderer>(pad).sharedMaterial.name;
         object View() => Get(s.General, "currentHotspotIndex");
-        float sfx0 = Sfx();
         string code = s.Saves.GetDucks().GetDecryptedCode();
         var again = new GameObject().AddComponent<DucksFile>(); again.Load();
         Equal(code, again.GetDecryptedCode()); // kept in the collection file
@@ -257,6 +256,7 @@ public class WinterAndBunkerTests : EngineTest
         Run(6.5f);
         True(!On(black) && radio.volume == 0 && Sfx() < sfx0 - 100);
         Equal(0.6f, amb.volume, 3);
+        Run(40f); True(View().Equals(4)); // no cinematic camera inside
         bunker.OnBunkerExit(); Run(2.1f);
         True(View().Equals(0) && s.General.CanSwitchHotSpotWithButton);
         Run(6.5f);
