@@ -70,9 +70,17 @@ public class PoolScene
 
     public static PoolScene Build()
     {
+        PoolScene s = Menu();
+        s.BuildPool();
+        return s;
+    }
+
+    // What the menu scene leaves for the stage it loads: the persistent managers and the assets.
+    public static PoolScene Menu()
+    {
         var s = new PoolScene();
-        UnityEngine.SceneManagement.SceneManager.SetActiveSceneName("BaseStage");
         s.Prefabs = Node("Prefabs");
+        UnityEngine.Object.DontDestroyOnLoad(s.Prefabs); // assets, not scene objects
 
         // The persistent managers.
         GameObject saves = Node("Saves", null, typeof(SaveFile), typeof(SettingsFile), typeof(DucksFile), typeof(Saves));
@@ -100,6 +108,17 @@ public class PoolScene
         Set(sets.GetComponent<SetsManager>(), "duckSets", new List<DuckSet> { s.BaseSet });
         GameObject inventory = Node("InventoryManager", null, typeof(InventoryManager));
         Set(inventory.GetComponent<InventoryManager>(), "activeItems", new List<Item>());
+        foreach (GameObject root in new[] { saves, mixers, sets, inventory }) root.SetActive(true);
+        s.Saves.GetSettings().Load(); // the menu scene loads the settings before the pool opens
+        SetsManager.instance.AddSet(s.BaseSet); // the base set is always added
+        return s;
+    }
+
+    // The pool scene, the stage that the menu loads.
+    public void BuildPool()
+    {
+        PoolScene s = this;
+        UnityEngine.SceneManagement.SceneManager.SetActiveSceneName("BaseStage");
         GameObject book = Node("DuckBook", null, typeof(DuckUIManager));
         s.Book = book.GetComponent<DuckUIManager>();
         var bookIds = new List<string> { "Duck1Base", "Duck46Alien" };
@@ -111,11 +130,6 @@ public class PoolScene
                 "foundGraphic", Node("Found", entry.transform), "nameText", Node("Name", entry.transform, typeof(Text)).GetComponent<Text>());
             entry.transform.GetChild(1).gameObject.SetActive(false);
         }
-        foreach (GameObject root in new[] { saves, mixers, sets, inventory, book }) root.SetActive(true);
-        s.Saves.GetSettings().Load(); // the menu scene loads the settings before the pool opens
-        SetsManager.instance.AddSet(s.BaseSet); // the base set is always added
-
-        // The pool scene.
         GameObject enviro = Node("Enviro", null, typeof(EnviroManager));
         s.Rig = Node("CameraRig", null, typeof(SmoothMouseLook));
         s.Camera = Node("Main Camera", s.Rig.transform, typeof(Camera), typeof(Suimono_UnderwaterFog), typeof(AudioSource), typeof(screenshot));
@@ -175,9 +189,8 @@ public class PoolScene
             "AlienDuck", alien, "SpawnPoint", spawn, "baseSet", s.BaseSet, "CameraRig", s.Rig, "duckCooldownParent",
             cooldownParent.GetComponent<Image>(), "DuckCooldown", s.Cooldown, "turboPoster", poster,
             "seasonDucksParent", seasonDucks.transform, "seasonEvent", false);
-        foreach (GameObject root in new[] { enviro, s.Rig, pool, views, ui, music, seasonDucks, s.BaseDuck.gameObject, s.GeneralObject })
+        foreach (GameObject root in new[] { book, enviro, s.Rig, pool, views, ui, music, seasonDucks, s.BaseDuck.gameObject, s.GeneralObject })
             root.SetActive(true);
-        return s;
     }
 
     public string Status()

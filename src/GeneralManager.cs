@@ -1001,6 +1001,15 @@ public class GeneralManager : MonoBehaviour
         Saves.instance.GetSave().spawnCounter = spawnCounter;
     }
 
+    /// <summary>
+    /// Writes the running game to the slot that a save slot of the pause menu hands over.
+    /// </summary>
+    public void Save(int saveSlot)
+    {
+        Save();
+        Saves.instance.GetSave().Save(saveSlot);
+    }
+
     public void SetTurboPosterStatus(bool status)
     {
         turboPoster.SetActive(status);

@@ -175,6 +175,12 @@ public class SettingsManager : MonoBehaviour
     {
         SetVsync(vSyncIndex, true);
     }
+    public void SetLanguage(int languageIndex)
+    {
+        LocalizationSettings.SelectedLocale = LocalizationSettings.AvailableLocales.Locales[languageIndex];
+        Saves.instance.GetSettings().languageIndex = languageIndex;
+        Saves.instance.GetSettings().Save();
+    }
 
     IEnumerator SetLanguage(SettingsFile settings)
     {

@@ -51,6 +51,26 @@ public class StageManager : MonoBehaviour
         Saves.instance.GetSave().stageID = baseStage.GetID();
         StartCoroutine(LoadSceneAsync(baseStage));
     }
+    /// <summary>
+    /// Loads the stage chosen in the stage selector.
+    /// </summary>
+    public void LoadNextStage()
+    {
+        LoadStage(stageToLoad);
+    }
+    /// <summary>
+    /// Loads the game saved in the slot that a save slot hands over: its sets replace the added ones,
+    /// then its stage is loaded.
+    /// </summary>
+    public void LoadSave(int saveSlot)
+    {
+        SaveFile save = Saves.instance.GetSave();
+        save.Load(saveSlot);
+        SetsManager.instance.ClearSets();
+        foreach (string set in save.sets)
+            SetsManager.instance.AddSet(set, false);
+        LoadStage(save.stageID);
+    }
 
     System.Collections.IEnumerator LoadSceneAsync(Stage baseStage)
     {

@@ -93,7 +93,7 @@ public class MenuTests : EngineTest
     [Fact]
     public void SettingsLoadIntoTheMenuAndAreSaved()
     {
-        SettingsFile f = MakeSaves().GetSettings(); AudioMixer mixer = Mixers(); AddLocale("en-US"); Locale it = AddLocale("it-IT");
+        SettingsFile f = MakeSaves().GetSettings(); AudioMixer mixer = Mixers(); Locale en = AddLocale("en-US"); Locale it = AddLocale("it-IT");
         f.Load(); // no file yet
         (f.musicVolume, f.sfxVolume, f.windowed, f.showNamed, f.cinematicCamera, f.resIndex, f.languageIndex) = (0.5f, 0.25f, true, false, false, 1, 1);
         f.Save(); GameObject menu = Node("Menu", null, typeof(SettingsManager)); var m = menu.GetComponent<SettingsManager>(); var t = new List<Toggle>();
@@ -109,38 +109,48 @@ public class MenuTests : EngineTest
         Assert.Equal((Mathf.Log(0.5f) * 20f, Mathf.Log(0.25f) * 20f), (Vol(mixer, "MusicVolume"), Vol(mixer, "SFXVolume")));
         Assert.Equal((true, false, false, true), (t[0].isOn, t[1].isOn, t[2].isOn, On(t[1], 1))); // names off
 
-        m.SetMusicVolume(1f); m.SetSFXVolume(0.5f); m.SetFullscreen(false); m.SetNames(true); m.SetCinematicCamera(true); m.SetResolution(0); m.SetVsync(0);
-        Assert.Equal((0f, true, 1280, 0), (Vol(mixer, "MusicVolume"), Screen.fullScreen, Screen.width, QualitySettings.vSyncCount));
+        m.SetMusicVolume(1f); m.SetSFXVolume(0.5f); m.SetFullscreen(false); m.SetNames(true); m.SetCinematicCamera(true); m.SetResolution(0); m.SetVsync(0); m.SetLanguage(0);
+        Assert.Equal((0f, true, 1280, 0, en), (Vol(mixer, "MusicVolume"), Screen.fullScreen, Screen.width, QualitySettings.vSyncCount, LocalizationSettings.SelectedLocale));
         var d = new SettingsData(); SaveSystem.LoadSettings(ref d);
-        Assert.Equal((1f, 0.5f, false, true, true, 0, 0), (d.musicVolume, d.sfxVolume, d.windowed, d.showNamed, d.cinematicCamera, d.resIndex, d.vSyncIndex));
+        Assert.Equal((1f, 0.5f, false, true, true, 0, 0, 0), (d.musicVolume, d.sfxVolume, d.windowed, d.showNamed, d.cinematicCamera, d.resIndex, d.vSyncIndex, d.languageIndex));
     }
 
     [Fact]
     public void SaveSlotListsAndLoadsASavedGameAndSaveFilesAreKept()
     {
-        SaveFile save = MakeSaves().GetSave(); AddLocale("en-US", "winter", "Winter", "empty", "Empty");
-        GameObject g = Node("Slot", null, typeof(SaveSlot)), menu = Node("Menu", g.transform), loading = Node("Loading", g.transform);
-        Text[] tx = { UI<Text>(g), UI<Text>(g), UI<Text>(g) }; // time, stage, ducks
-        loading.SetActive(false);
-        var names = Set(ScriptableObject.CreateInstance<StageName>(), "stages", new[] { Set(new StageName.StagesNames(), "stageID", "WinterStage",
-            "stageName", new LocalizedString("UI", "winter")) });
-        var slot = Set(g.GetComponent<SaveSlot>(), "saveSlot", 2, "emptyString", new LocalizedString("UI", "empty"), "saveTime", tx[0], "saveMap", tx[1],
-            "savedDucks", tx[2], "stageNames", names, "screenToDeactivate", menu, "screenToDeactivate2", menu, "screenToActivate", loading,
-            "LoadButton", new UnityEngine.Events.UnityEvent<int>());
-        slot.LoadButton.AddListener(save.Load); // as the menu scene wires it
-        g.SetActive(true); slot.Populate(); // nothing saved in this slot yet
-        slot.PressLoad(); Assert.Equal(("Empty", false, false), (tx[1].text, loading.activeSelf, save.isLoading));
-
-        (save.inSceneDucks, save.maxDucks, save.stageID) = (new List<string> { "D2", "D3" }, 4, "WinterStage"); save.Save(2); slot.Populate();
+        AddLocale("en-US", "pool", "Pool", "empty", "Empty"); PoolScene s = Pool(); Text[] tx = null; GameObject loading = null;
+        var names = Set(ScriptableObject.CreateInstance<StageName>(), "stages", new[] { Set(new StageName.StagesNames(), "stageID", "BaseStage",
+            "stageName", new LocalizedString("UI", "pool")) });
+        SaveSlot Slot(UnityEngine.Events.UnityAction<int> press) // slot 1 of a menu, wired as its scene wires it
+        {
+            GameObject g = Node("Slot", null, typeof(SaveSlot)), menu = Node("Menu", g.transform); loading = Node("Loading", g.transform);
+            tx = new[] { UI<Text>(g), UI<Text>(g), UI<Text>(g) }; loading.SetActive(false); // time, stage, ducks
+            var slot = Set(g.GetComponent<SaveSlot>(), "saveSlot", 1, "emptyString", new LocalizedString("UI", "empty"), "saveTime", tx[0], "saveMap", tx[1],
+                "savedDucks", tx[2], "stageNames", names, "screenToDeactivate", menu, "screenToDeactivate2", menu, "screenToActivate", loading,
+                "LoadButton", new UnityEngine.Events.UnityEvent<int>());
+            slot.LoadButton.AddListener(press); g.SetActive(true); slot.Populate();
+            return slot;
+        }
+        SaveSlot pause = Slot(s.General.Save); pause.PressLoad(); Assert.Equal(("Empty", false), (tx[1].text, loading.activeSelf)); // nothing saved yet
+        Run(121f); pause.LoadSave(); pause.Populate(); // a duck came in, and the pause menu saves the game
         Assert.InRange(DateTime.Parse(tx[0].text, new System.Globalization.CultureInfo("en-US")), DateTime.Now.AddMinutes(-2), DateTime.Now);
-        Assert.Equal(("Winter", "3/5"), (tx[1].text, tx[2].text));
-        save.stageID = null; slot.PressLoad(); Assert.Equal((false, true, true, "WinterStage"), (menu.activeSelf, loading.activeSelf, save.isLoading, save.stageID));
+        Assert.Equal(("Pool", "2/5"), (tx[1].text, tx[2].text));
+        SaveSystem.Delete(1); pause.Populate(); pause.PressLoad(); Assert.Equal(("Empty", false), (tx[1].text, loading.activeSelf)); // deleted
+        pause.LoadSave(); string duck = s.General.Ducks[1].GetComponent<DuckManager>().duckID;
 
-        File.Move(Path.Combine(DataPath, "SaveSlot2.sav"), Path.Combine(DataPath, "SaveSlot.sav")); // an old save's name
-        loading.SetActive(false); slot.Populate(); slot.PressLoad(); Assert.Equal(("Empty", false), (tx[1].text, loading.activeSelf));
+        Reset(); AddLocale("en-US", "pool", "Pool", "empty", "Empty"); s = PoolScene.Menu(); // a restart, in the main menu
+        ((List<DuckSet>)Get(SetsManager.instance, "duckSets")).Add(Set(ScriptableObject.CreateInstance<DuckSet>(), "setID", "SeasonalSet", "commonDucks", new List<DuckEntry>()));
+        GameObject stages = Node("Stages", null, typeof(StageManager)); Addressables.RegisterScene("BaseStage", "BaseStage", s.BuildPool);
+        Set(stages.GetComponent<StageManager>(), "stages", new List<Stage> { Set(ScriptableObject.CreateInstance<Stage>(), "stageID", "BaseStage",
+            "sceneAsset", new AssetReference("BaseStage")) }, "duckLoading", UI<Image>(stages), "barLoading", UI<Image>(stages), "duckEndPosition", stages.transform);
+        stages.SetActive(true); Slot(stages.GetComponent<StageManager>().LoadSave).PressLoad(); Run(1.5f);
+        Assert.Equal(("BaseStage", "BaseSetBaseSet", duck), (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name, Added(),
+            GeneralManager.Instance.Ducks[1].GetComponent<DuckManager>().duckID));
+
+        File.Move(Path.Combine(DataPath, "SaveSlot1.sav"), Path.Combine(DataPath, "SaveSlot.sav")); // an old save's name
         SaveSystem.ConvertSave(); Assert.True(SaveSystem.SaveExists(0) && SaveSystem.CheckSaves()); SaveSystem.Delete(0); Assert.False(SaveSystem.SaveExists(0));
         DucksFile ducks = Saves.instance.GetDucks(); // the collection file
-        ducks.ducksFound.Add("D2"); ducks.Save(); ducks.Load(); Assert.Equal("D2", ducks.ducksFound.Single());
+        ducks.ducksFound.Add("D2"); ducks.Save(); ducks.Load(); Assert.Equal("D2", ducks.ducksFound.Last());
     }
 
     [Fact]
@@ -176,7 +186,7 @@ public class MenuTests : EngineTest
         Assert.Equal((0, null, 1001u), (clicks, stages.NextStage, SteamFriends.StorePagesRequested.Single().m_AppId));
         sel.BackStage(); sel.SetStage(); Assert.Equal(("Pool", Color.white, 1, "Base"), (name.text, image.color, clicks, stages.NextStage));
 
-        bool built = false; Addressables.RegisterScene("Base", "BaseStage", () => built = true); stages.LoadStage(stages.NextStage); Run(0.1f);
+        bool built = false; Addressables.RegisterScene("Base", "BaseStage", () => built = true); stages.LoadNextStage(); Run(0.1f);
         Assert.Equal((1f, "Base", true, false, true), (bar.fillAmount, Saves.instance.GetSave().stageID, built, (bool)menu, (bool)AudioMixers.instance));
     }
 
