@@ -189,7 +189,7 @@ public class DuckEventTests : EngineTest
     public void SinkingDuckOpensItsHullColliderAfterTouchingWater()
     {
         var sink = N<SinkingDucks>(null);
-        sink.gameObject.AddComponent<BoxCollider>();
+        sink.gameObject.AddComponent<BoxCollider>(); sink.gameObject.AddComponent<Rigidbody>(); // a duck's body
         P.Node("Model", sink.transform);
         var hull = N<BoxCollider>(sink.gameObject); hull.enabled = false;
         On(sink.gameObject);
@@ -212,7 +212,7 @@ public class DuckEventTests : EngineTest
         Step(); False(M(d).ForceStayUp);
 
         var ball = N<ForceStayUpComponent>(null, "Ball");
-        ball.gameObject.AddComponent<BoxCollider>();
+        ball.gameObject.AddComponent<BoxCollider>(); ball.gameObject.AddComponent<Rigidbody>();
         ball.tag = "duck"; ball.transform.rotation = Quaternion.Euler(40, 0, 0);
         ball.transform.position = X(-60);
         On(ball.gameObject); On(Zone<IcePool>(-60).gameObject);

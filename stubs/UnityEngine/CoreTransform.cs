@@ -13,7 +13,7 @@ namespace UnityEngine
         Transform parentTransform;
 
         public Vector3 localPosition { get; set; }
-        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        public Quaternion localRotation { get; set => field = value.Equals(default(Quaternion)) ? Quaternion.identity : value; } = Quaternion.identity; // a zero quaternion is no rotation, as in Unity
         public Vector3 localScale { get; set; } = Vector3.one;
 
         public Transform parent { get => parentTransform; set => SetParent(value, true); }

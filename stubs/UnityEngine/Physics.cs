@@ -162,8 +162,7 @@ namespace UnityEngine
                 {
                     Collider a = cols[i], b = cols[j];
                     if ((!a.isTrigger && !b.isTrigger) || a.gameObject == b.gameObject || !bs[i].Intersects(bs[j])) continue;
-                    Rigidbody ra = a.attachedRigidbody;
-                    if (ra != null && ra == b.attachedRigidbody) continue; // parts of one body do not touch each other
+                    if (a.attachedRigidbody == b.attachedRigidbody) continue; // one of the two needs a Rigidbody, and parts of one body do not touch each other, as in Unity
                     int ia = a.GetInstanceID(), ib = b.GetInstanceID();
                     now[ia < ib ? (ia, ib) : (ib, ia)] = (a, b);
                 }
