@@ -81,7 +81,7 @@ public class DuckBehaviourTests : EngineTest
     public void BullChargesATargetWhenItMayAct()
     {
         var b = D<BullDuck>(20); var t = D<BullTargetDuck>(20);
-        Set(b, "randomTimeRange", Vector2.one, "duckLayer", Entity);
+        Set(b, "randomTimeRange", new Vector2(1, 1), "duckLayer", Entity);
         At(t, 20, 20); M(b).NoAction = true; On(t, b); Run(2);
         Equal(Vector3.zero, Rb(b).velocity);
         M(b).NoAction = false; Run(0.1f);
@@ -114,7 +114,7 @@ public class DuckBehaviourTests : EngineTest
         var g = D<ChewingumDuck>(20); MeshRenderer mr = Body(g); mr.material = new Material("duck");
         var bubble = Off(N("Bubble", g, typeof(ConstantForce))).GetComponent<ConstantForce>();
         var gum = new Material("gum"); var anim = N<Animator>(g);
-        Set(g, "randomTimeRange", Vector2.one, "bubbleForce", bubble, "gumMat", gum, "mr", mr, "chewSource", Src(g), "animator", anim);
+        Set(g, "randomTimeRange", new Vector2(1, 1), "bubbleForce", bubble, "gumMat", gum, "mr", mr, "chewSource", Src(g), "animator", anim);
         On(g); Material own = mr.material; Run(1.1f);
         True(anim.GetBool("isInflating") && !Act(bubble));
         Run(8);
@@ -185,7 +185,7 @@ public class DuckBehaviourTests : EngineTest
     public void FiremanSpraysAndPutsOutBurningDucks()
     {
         var f = D<FiremanDuck>(20); var duck = D<FlammableDuck>(21); Trig(f.gameObject, 4).enabled = false;
-        Set(f, "WaterFx", Fx(f), "RandTimesEvent", Vector2.one, "EffectLasting", 0.5f, "ForceToApply", 5f); duck.VfxFire = Fx(duck);
+        Set(f, "WaterFx", Fx(f), "RandTimesEvent", new Vector2(1, 1), "EffectLasting", 0.5f, "ForceToApply", 5f); duck.VfxFire = Fx(duck);
         On(duck, f); Run(1.1f);
         True(f.Watering && f.WaterFx.isPlaying && !IsDone(A.WateryHelp));
         Run(0.5f);
@@ -298,8 +298,8 @@ public class DuckBehaviourTests : EngineTest
         var n = D<NinjaDuck>(20); MeshRenderer mesh = Body(n);
         Transform log = Node("Log", null, typeof(MeshRenderer)).transform, spots = Node("NinjaSpots").transform, spot = N("Spot", spots).transform;
         Fx(log);
-        Set(n, "meshRend", mesh, "vfxSmoke", Fx(n), "logToSpawn", log.GetComponent<MeshRenderer>(), "ninjaSource", Src(n), "randomStartHideTime", Vector2.one,
-            "randomHiddenTime", Vector2.one, "randomOnSpotTime", new Vector2(5, 5));
+        Set(n, "meshRend", mesh, "vfxSmoke", Fx(n), "logToSpawn", log.GetComponent<MeshRenderer>(), "ninjaSource", Src(n), "randomStartHideTime", new Vector2(1, 1),
+            "randomHiddenTime", new Vector2(1, 1), "randomOnSpotTime", new Vector2(5, 5));
         s.General.AddDuck(M(n), "Ninja", false); spot.position = Aim(); On(spots, n); Run(1.1f);
         True(!mesh.enabled && M(n).CantBeSelected && M(n).NoAction && Act(log) && log.position == new Vector3(20, 0, 0));
         Run(1);

@@ -84,7 +84,7 @@ public class MainSceneTests : EngineTest
         Assert.Equal("2", s.Counter.text);
         var duck = G.Ducks[1].GetComponent<DuckManager>();
         Assert.Equal(duck.duckID + "(Clone)", duck.name);
-        Assert.True(Vector3.Distance(new Vector3(0f, 0f, 5f), duck.transform.position) < 0.01f);
+        Assert.True((new Vector3(0f, 0f, 5f) - duck.transform.position).magnitude < 0.01f);
         Assert.Equal(new[] { duck.duckID }, Save(s).inSceneDucks);
         Assert.Contains(duck.duckID, s.Saves.GetDucks().ducksFound);
         Assert.True(Found(duck.duckID));
@@ -222,7 +222,7 @@ public class MainSceneTests : EngineTest
         Assert.Equal(0, EngineHost.Get(G, "currentHotspotIndex"));
         Assert.Equal(80f, look.zoomMax);
         EngineHost.Step();
-        Assert.True(Vector3.Distance(s.BaseDuck.transform.position, s.Rig.transform.position) < 0.001f);
+        Assert.True((s.BaseDuck.transform.position - s.Rig.transform.position).magnitude < 0.001f);
 
         GameObject spot = PoolScene.Node("RadioSpot", null, typeof(BoxCollider), typeof(HotspotIdentifier));
         spot.tag = "hotspot";

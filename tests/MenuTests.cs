@@ -167,10 +167,10 @@ public class MenuTests : EngineTest
         var list = new[] { "Base", "Winter" }.Select(id => Set(ScriptableObject.CreateInstance<Stage>(), "stageID", id, "sceneAsset",
             new AssetReference(id), "boundDLC", SetsManager.instance.GetSet(id).GetBoundDLC(), "stageName", new LocalizedString("UI", id)));
         var stages = Set(menu.GetComponent<StageManager>(), "stages", list.ToList(), "duckLoading", UI<Image>(menu), "barLoading", bar, "duckEndPosition", menu.transform);
-        Text name = UI<Text>(menu);
-        var sel = Set(menu.GetComponent<StageSelector>(), "dlcManager", dlc, "stageNameText", name, "stagePreviewImage", image, "stageUnlocked", Color.white, "stageLocked", Color.gray);
+        Text name = UI<Text>(menu); Color gray = new Color(0.5f, 0.5f, 0.5f);
+        var sel = Set(menu.GetComponent<StageSelector>(), "dlcManager", dlc, "stageNameText", name, "stagePreviewImage", image, "stageUnlocked", Color.white, "stageLocked", gray);
         int clicks = 0; sel.OnClick.AddListener(() => clicks++); menu.SetActive(true); Step(); sel.AdvanceStage(); sel.AdvanceStage();
-        Assert.Equal(("Winter", Color.gray), (name.text, image.color));
+        Assert.Equal(("Winter", gray), (name.text, image.color));
         sel.SetStage(); // locked: the store page instead
         Assert.Equal((0, null, 1001u), (clicks, stages.NextStage, SteamFriends.StorePagesRequested.Single().m_AppId));
         sel.BackStage(); sel.SetStage(); Assert.Equal(("Pool", Color.white, 1, "Base"), (name.text, image.color, clicks, stages.NextStage));

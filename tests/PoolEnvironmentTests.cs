@@ -89,7 +89,7 @@ public class PoolEnvironmentTests : EngineTest
         PoolScene s = Build();
         EnvEventsManager ev = Events(s);
         ev.EnvEvents[0].name = "HotAirBalloon";
-        ev.RandTimeEvent = Vector2.zero;
+        ev.RandTimeEvent = new Vector2(0, 0);
         EnviroManager.instance.Time.hours = 22;
         EngineHost.Run(2f);
         Assert.False(ev.EnvEvents[0].activeSelf);
@@ -122,7 +122,7 @@ public class PoolEnvironmentTests : EngineTest
         Animator anim = duck.GetComponent<Animator>();
         for (int i = 0; i < 900 && anim.triggersSet.Count == 0; i++) EngineHost.Step();
         Vector3 over = s.Ufo.transform.position - duck.transform.position;
-        Assert.True(Vector3.Distance(over, Vector3.up * 15f) < 0.01f, over.ToString());
+        Assert.True((over - Vector3.up * 15f).magnitude < 0.01f, over.ToString());
         Assert.Equal(new[] { "Activate" }, anim.triggersSet);
         Assert.Same(fade, duck.GetComponentInChildren<MeshRenderer>().sharedMaterial);
         Assert.Equal(3f, duck.GetComponent<ConstantForce>().relativeForce.y);
@@ -149,10 +149,10 @@ public class PoolEnvironmentTests : EngineTest
     {
         On(Node("Enviro", null, typeof(EnviroManager)));
         GameObject clouds = Node("Clouds", null, typeof(ParticleSystem), typeof(CloudsColor));
-        Color[] colors = { Color.white, Color.yellow, Color.blue };
+        Color[] colors = { Color.white, new Color(1, 1, 0), new Color(0, 0, 1) };
         clouds.GetComponent<CloudsColor>().CloudColors = colors;
         ParticleSystem fx = On(clouds).GetComponent<ParticleSystem>();
-        fx.startColor = Color.red;
+        fx.startColor = new Color(1, 0, 0);
         EngineHost.Run(0.6f);
         Assert.Equal(colors[0], fx.startColor);
         foreach ((int h, int c) in new[] { (5, 2), (6, 1), (8, 1), (9, 0), (15, 0), (16, 1), (18, 1), (19, 2) })
@@ -208,7 +208,7 @@ public class PoolEnvironmentTests : EngineTest
         Node("Neck", bird.transform);
         bird.transform.position = new Vector3(0f, 10f, 0f);
         FlamingoManager flamingo = bird.GetComponent<FlamingoManager>();
-        flamingo.Translation = Vector3.right;
+        flamingo.Translation = new Vector3(1, 0, 0);
         On(bird);
         EngineHost.Run(2f);
         Assert.Equal(2f, flamingo.distance, 1);

@@ -17,7 +17,6 @@ namespace Steamworks
     {
         public uint m_AppId;
         public AppId_t(uint value) { m_AppId = value; }
-        public override string ToString() => m_AppId.ToString();
     }
 
     public struct CSteamID

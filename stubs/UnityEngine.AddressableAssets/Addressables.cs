@@ -65,7 +65,7 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         internal AsyncOperationHandle(AsyncOp op) { this.op = op; }
 
         public bool IsValid() => op != null;
-        public bool IsDone => op != null && op.Done;
+        internal bool IsDone => op != null && op.Done;
         public float PercentComplete => IsDone ? 1f : 0f;
         public AsyncOperationStatus Status => !IsDone ? AsyncOperationStatus.None : op.succeeded ? AsyncOperationStatus.Succeeded : AsyncOperationStatus.Failed;
         public T Result => Status == AsyncOperationStatus.Succeeded ? (T)op.result : default;

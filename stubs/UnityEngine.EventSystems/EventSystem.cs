@@ -14,16 +14,8 @@ namespace UnityEngine.EventSystems
         protected virtual void OnDisable() { if (current == this) current = null; }
     }
 
-    public class BaseEventData
-    {
-        public EventSystem eventSystem { get; private set; }
-        public BaseEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-    }
+    public class BaseEventData { }
+    public class PointerEventData : BaseEventData { }
 
     public interface IEventSystemHandler { }
     public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }

@@ -13,14 +13,13 @@ namespace UnityEngine.Events
     {
         [NonSerialized] List<Delegate> calls;
         protected List<Delegate> Calls { get { return calls ?? (calls = new List<Delegate>()); } }
-        protected Delegate[] Snapshot() { return Calls.ToArray(); } // listeners added or removed during Invoke wait for the next one
+        protected Delegate[] Snapshot() { return Calls.ToArray(); } // listeners added during Invoke wait for the next one
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { Calls.Add(call); }
-        public void RemoveListener(UnityAction call) { Calls.RemoveAll(d => d.Equals(call)); }
         public void Invoke() { foreach (UnityAction a in Snapshot()) a(); }
     }
 
@@ -28,7 +27,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { Calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Calls.RemoveAll(d => d.Equals(call)); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Snapshot()) a(arg0); }
     }
 }

@@ -23,7 +23,7 @@ namespace UnityEngine.Localization
 
         public void AddEntry(string table, string key, string value) // host-side
         {
-            if (!tables.TryGetValue(table, out StringTable t)) tables[table] = t = new StringTable(table);
+            if (!tables.TryGetValue(table, out StringTable t)) tables[table] = t = new StringTable();
             t.AddEntry(key, value);
         }
     }
@@ -51,8 +51,6 @@ namespace UnityEngine.Localization.Tables
     public class StringTable
     {
         readonly Dictionary<string, string> entries = new Dictionary<string, string>();
-        public string TableCollectionName { get; }
-        public StringTable(string name) { TableCollectionName = name; }
         public void AddEntry(string key, string value) => entries[key] = value; // host-side
         internal bool TryGetValue(string key, out string value) { value = null; return key != null && entries.TryGetValue(key, out value); }
     }

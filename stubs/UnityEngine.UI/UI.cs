@@ -26,14 +26,10 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour
     {
-        public bool interactable = true;
         public virtual void Select() { if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject); }
     }
 
-    public class Button : Selectable
-    {
-        public UnityEvent onClick = new UnityEvent();
-    }
+    public class Button : Selectable { }
 
     public class Toggle : Selectable
     {
@@ -49,19 +45,7 @@ namespace UnityEngine.UI
     public class Slider : Selectable
     {
         [SerializeField] float m_Value;
-        public float minValue = 0f, maxValue = 1f;
-        public UnityEvent<float> onValueChanged = new UnityEvent<float>();
-        public float value
-        {
-            get { return m_Value; }
-            set
-            {
-                float v = Math.Clamp(value, Math.Min(minValue, maxValue), Math.Max(minValue, maxValue));
-                if (v == m_Value) return;
-                m_Value = v;
-                onValueChanged.Invoke(v);
-            }
-        }
+        public float value { get { return m_Value; } set { m_Value = Math.Clamp(value, 0f, 1f); } } // Unity's default range
     }
 
     public class Dropdown : Selectable
@@ -75,33 +59,12 @@ namespace UnityEngine.UI
 
         [SerializeField] int m_Value;
         public List<OptionData> options = new List<OptionData>();
-        public Text captionText;
-        public UnityEvent<int> onValueChanged = new UnityEvent<int>();
 
         // With no options the value stays; otherwise it is kept within the options.
-        public int value
-        {
-            get { return m_Value; }
-            set
-            {
-                if (options.Count == 0) return;
-                int v = Math.Clamp(value, 0, options.Count - 1);
-                if (v == m_Value) return;
-                m_Value = v;
-                RefreshShownValue();
-                onValueChanged.Invoke(v);
-            }
-        }
-        public void ClearOptions() { options.Clear(); m_Value = 0; RefreshShownValue(); }
-        public void AddOptions(List<string> labels)
-        {
-            foreach (string s in labels) options.Add(new OptionData(s));
-            RefreshShownValue();
-        }
-        public void RefreshShownValue()
-        {
-            if (captionText != null) captionText.text = m_Value >= 0 && m_Value < options.Count ? options[m_Value].text : "";
-        }
+        public int value { get { return m_Value; } set { if (options.Count > 0) m_Value = Math.Clamp(value, 0, options.Count - 1); } }
+        public void ClearOptions() { options.Clear(); m_Value = 0; }
+        public void AddOptions(List<string> labels) { foreach (string s in labels) options.Add(new OptionData(s)); }
+        public void RefreshShownValue() { } // no caption is drawn
     }
 
     public class ScrollRect : UIBehaviour

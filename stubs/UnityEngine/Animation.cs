@@ -1,4 +1,4 @@
-// Stand-in for Unity's Animator and ParticleSystem: parameters, states and play state kept, nothing animated or emitted.
+// Stand-in for Unity's Animator and ParticleSystem: parameters and play state kept, nothing animated or emitted.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -6,7 +6,6 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        [field: System.NonSerialized] public string currentState { get; private set; } // host-side: the state last asked for by Play
         [field: System.NonSerialized] public List<string> triggersSet { get; } = new List<string>(); // host-side: every SetTrigger, in order
 
         public void SetBool(string name, bool value) { parameters[name] = value; }
@@ -14,7 +13,7 @@ namespace UnityEngine
         public void SetTrigger(string name) { parameters[name] = true; triggersSet.Add(name); }
         public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
         public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
-        public void Play(string stateName, int layer = -1) { currentState = stateName; }
+        public void Play(string stateName, int layer = -1) { }
     }
 
     public enum ParticleSystemStopAction { None = 0, Destroy = 2 }
@@ -58,8 +57,6 @@ namespace UnityEngine
         {
             readonly ParticleSystem ps;
             internal MainModule(ParticleSystem ps) { this.ps = ps; }
-            public float duration { get { return ps.m_Duration; } set { ps.m_Duration = value; } }
-            public bool loop { get { return ps.m_Looping; } set { ps.m_Looping = value; } }
             public ParticleSystemStopAction stopAction { get { return ps.m_StopAction; } set { ps.m_StopAction = value; } }
         }
     }

@@ -6,14 +6,12 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        public int samples { get; private set; }
-        public int channels { get; private set; }
-        public int frequency { get; private set; }
+        int samples, frequency;
         public float length { get { return frequency > 0 ? samples / (float)frequency : 0f; } }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
         }
     }
 

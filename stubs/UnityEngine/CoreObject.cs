@@ -8,8 +8,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
     public class Object
     {
         static int nextId;
@@ -24,7 +22,7 @@ namespace UnityEngine
             set { if (this is Component c && !(c.gameObject is null)) c.gameObject.name = value; else objectName = value; }
         }
 
-        public int GetInstanceID() => instanceId;
+        internal int GetInstanceID() => instanceId;
 
         public override string ToString() => $"{name} ({GetType().Name})";
         public override bool Equals(object other) => other is Object o ? this == o : other is null && destroyed;
@@ -53,7 +51,7 @@ namespace UnityEngine
             if (obj) EngineHost.pendingDestroys.Add((obj, Time.time + t));
         }
 
-        public static void DestroyImmediate(Object obj)
+        internal static void DestroyImmediate(Object obj)
         {
             if (obj is GameObject go) go.DestroyNow(true);
             else if (obj is Component c) c.DestroyNow(true);
@@ -186,13 +184,9 @@ namespace UnityEngine
             return null;
         }
 
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        internal void SendMessage(string methodName, object value)
         {
-            bool received = false;
-            foreach (Component c in Live.ToList())
-                received |= Lifecycle.Send(c, methodName, value, true);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError($"SendMessage {methodName} has no receiver!");
+            foreach (Component c in Live.ToList()) Lifecycle.Send(c, methodName, value, true);
         }
 
         internal void DestroyNow(bool sendMessages)
@@ -231,7 +225,6 @@ namespace UnityEngine
         public void GetComponentsInChildren<T>(List<T> results) => owner.GetComponentsInChildren(results);
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => owner.GetComponentsInChildren(includeInactive, results);
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => owner.SendMessage(methodName, value, options);
 
         internal void DestroyNow(bool sendMessages)
         {
@@ -276,15 +269,6 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine == null) return;
-            routine.done = true;
-            coroutines.Remove(routine);
-        }
-
-        public void StopCoroutine(IEnumerator routine) => StopCoroutine(coroutines.FirstOrDefault(c => c.Runs(routine)));
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in coroutines) c.done = true;
@@ -292,8 +276,6 @@ namespace UnityEngine
         }
 
         public void Invoke(string methodName, float time) => EngineHost.invokes.Add((this, methodName, Time.time + time));
-        public void CancelInvoke() => EngineHost.invokes.RemoveAll(i => i.target == this);
-        public void CancelInvoke(string methodName) => EngineHost.invokes.RemoveAll(i => i.target == this && i.method == methodName);
 
         public static void print(object message) => Debug.Log(message);
     }

@@ -19,9 +19,6 @@ namespace UnityEngine
                 return path;
             }
         }
-
-        public static bool isPlaying => true;
-        public static void Quit() => Debug.Log("Application.Quit");
     }
 
     public static class Debug
@@ -60,9 +57,7 @@ namespace UnityEngine
 
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
         public static void SetInt(string key, int value) => Set(key, value.ToString());
-        public static void SetFloat(string key, float value) => Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
         static void Set(string key, string value)
         {

@@ -1,5 +1,4 @@
 // Stand-in for Unity's Transform and RectTransform: local pose with world values computed through the parents.
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -7,7 +6,7 @@ namespace UnityEngine
 {
     public enum Space { World, Self }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
         Transform parentTransform;
@@ -17,10 +16,9 @@ namespace UnityEngine
         public Vector3 localScale { get; set; } = Vector3.one;
 
         public Transform parent { get => parentTransform; set => SetParent(value, true); }
-        public Transform root => parentTransform is null ? this : parentTransform.root;
+        internal Transform root => parentTransform is null ? this : parentTransform.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         public Vector3 position
         {
@@ -34,14 +32,14 @@ namespace UnityEngine
             set => localRotation = parentTransform is null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
         }
 
-        public Vector3 lossyScale => parentTransform is null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        internal Vector3 lossyScale => parentTransform is null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
+        public Vector3 eulerAngles => rotation.eulerAngles;
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value, Vector3.up); }
         public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
+        internal Vector3 right => rotation * Vector3.right;
 
-        public Vector3 TransformPoint(Vector3 p)
+        internal Vector3 TransformPoint(Vector3 p)
         {
             Vector3 inParent = localRotation * Vector3.Scale(localScale, p) + localPosition;
             return parentTransform is null ? inParent : parentTransform.TransformPoint(inParent);
@@ -56,7 +54,7 @@ namespace UnityEngine
 
         static float Divide(float a, float b) => b == 0f ? 0f : a / b;
 
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
+        internal Vector3 TransformDirection(Vector3 d) => rotation * d;
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {

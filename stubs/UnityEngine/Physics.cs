@@ -8,21 +8,16 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity, angularVelocity;
-        public float drag, angularDrag = 0.05f, mass = 1f;
+        public float drag, angularDrag = 0.05f;
         public bool isKinematic;
         Vector3 accel, kick; // pending: acceleration for the next step, instant velocity change
 
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+        public Vector3 position { get { return transform.position; } }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            switch (mode)
-            {
-                case ForceMode.Force: accel += force * (1f / mass); break;
-                case ForceMode.Acceleration: accel += force; break;
-                case ForceMode.Impulse: kick += force * (1f / mass); break;
-                default: kick += force; break;
-            }
+            if (mode == ForceMode.Force || mode == ForceMode.Acceleration) accel += force; // no mass: a body weighs 1
+            else kick += force;
         }
 
         public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.TransformDirection(force), mode); }
@@ -44,12 +39,12 @@ namespace UnityEngine
             foreach (ConstantForce cf in GetComponents<ConstantForce>())
             {
                 if (!cf.enabled) continue;
-                accel += (cf.force + transform.TransformDirection(cf.relativeForce)) * (1f / mass);
-                torque += cf.torque + transform.TransformDirection(cf.relativeTorque);
+                accel += cf.force + transform.TransformDirection(cf.relativeForce);
+                torque += transform.TransformDirection(cf.relativeTorque);
             }
             velocity = (velocity + accel * dt + kick) * Mathf.Max(0f, 1f - drag * dt);
             accel = kick = Vector3.zero;
-            angularVelocity = (angularVelocity + torque * (dt / mass)) * Mathf.Max(0f, 1f - angularDrag * dt);
+            angularVelocity = (angularVelocity + torque * dt) * Mathf.Max(0f, 1f - angularDrag * dt);
             if (angularVelocity.magnitude > 7f) angularVelocity = angularVelocity.normalized * 7f; // Unity's default max angular speed
             transform.position += velocity * dt;
             float w = angularVelocity.magnitude;
@@ -59,7 +54,7 @@ namespace UnityEngine
 
     public class ConstantForce : Behaviour
     {
-        public Vector3 force, relativeForce, torque, relativeTorque;
+        public Vector3 force, relativeForce, relativeTorque;
     }
 
     public class SpringJoint : Component { }
@@ -88,27 +83,10 @@ namespace UnityEngine
         }
     }
 
-    public class SphereCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f;
-        public override Bounds bounds
-        {
-            get
-            {
-                Vector3 s = Abs(transform.lossyScale);
-                float r = radius * Mathf.Max(s.x, Mathf.Max(s.y, s.z)) * 2f;
-                return new Bounds(transform.TransformPoint(center), new Vector3(r, r, r));
-            }
-        }
-    }
-
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
-        public float distance;
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
+        internal Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
         public Transform transform { get { Rigidbody rb = rigidbody; return rb != null ? rb.transform : collider != null ? collider.transform : null; } }
     }
 
@@ -136,7 +114,7 @@ namespace UnityEngine
                 if (c.bounds.IntersectRay(ray, out t) && t >= 0f && t <= best)
                 {
                     best = t;
-                    hitInfo = new RaycastHit { collider = c, distance = t, point = ray.GetPoint(t) };
+                    hitInfo = new RaycastHit { collider = c };
                 }
             return hitInfo.collider != null;
         }
@@ -178,10 +156,10 @@ namespace UnityEngine
         {
             if (self == null || !self.gameObject.activeInHierarchy) return;
             GameObject go = self.gameObject;
-            go.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
+            go.SendMessage(message, other);
             Rigidbody rb = self.attachedRigidbody;
             if (rb != null && rb.gameObject != go && rb.gameObject.activeInHierarchy)
-                rb.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
+                rb.gameObject.SendMessage(message, other);
         }
     }
 }

@@ -62,12 +62,7 @@ namespace UnityEngine
         public Material(Material source) { name = source.name; mainTexture = source.mainTexture; }
     }
 
-    public class Sprite : Object
-    {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect }; } // host-side
-    }
+    public class Sprite : Object { }
 
     public class TextMesh : Component
     {
@@ -86,14 +81,13 @@ namespace UnityEngine
     {
         static RenderTexture() { EngineHost.Resetting += () => active = null; }
         public static RenderTexture active { get; set; }
-        public int depth { get; private set; }
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
+        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
     }
 
     public class Texture2D : Texture
     {
         readonly byte[] pixels; // RGBA, row 0 at the bottom
-        public TextureFormat format { get; private set; }
+        readonly TextureFormat format;
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
