@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.UI;
@@ -234,19 +233,6 @@ public class DuckBehaviourTests : EngineTest
     }
 
     [Fact]
-    public void GhostIsHiddenButInScreenshots()
-    {
-        Shooter(); var g = D<GhostDuck>(20); MeshRenderer m = Body(g);
-        Set(g, "meshRenderer", m); On(g); Step();
-        False(m.enabled);
-        // the pictures folder, under the test's own
-        Environment.SetEnvironmentVariable("XDG_PICTURES_DIR", Directory.CreateDirectory(DataPath + "/p").FullName);
-        Press(KeyCode.P);
-        Environment.SetEnvironmentVariable("XDG_PICTURES_DIR", null);
-        True(File.Exists(DataPath + "/p\\Placid Plastic Duck Simulator\\photo1.png") && !m.enabled); // shown for the shot only
-    }
-
-    [Fact]
     public void GlowDuckGlowsAtNight()
     {
         var g = D<GlowDuck>(20); MeshRenderer m = Body(g); Set(g, "NormalMat", m.material = new Material("n"), "GlowMat", new Material("g"));
@@ -257,7 +243,7 @@ public class DuckBehaviourTests : EngineTest
     }
 
     [Fact]
-    public void IcedDuckMeltsInHotWaterAndFalls()
+    public void IcedDuckMeltsInHotWaterAndFalls() // with job 54's hot water trigger
     {
         var i = D<IcedDuck>(20); var ice = N<SkinnedMeshRenderer>(i);
         var buoy = i.GetComponentInChildren<Suimono.Core.fx_buoyancy>(true);

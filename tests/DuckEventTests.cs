@@ -1,5 +1,4 @@
 using System;
-using Enviro;
 using UnityEngine;
 using Xunit;
 using static Xunit.Assert;
@@ -75,7 +74,6 @@ public class DuckEventTests : EngineTest
         DuckUI ui = s.Book.GetUI(dm.duckID);
         ui.OnNameEdited("Bob"); Same(quack, dm.DuckSounds[1]);
         ui.OnNameEdited("LSDina"); Equal("Trip", dm.DuckSounds[1].name);
-        Equal(Saves.instance.GetDucks().GetDecryptedCode().Substring(0, 2), dm.CustomName);
         ui.OnNameEdited("LSDina");
         ui.OnNameEdited("Bob"); Same(quack, dm.DuckSounds[1]);
     }
@@ -152,37 +150,6 @@ public class DuckEventTests : EngineTest
         False(sp.VfxFire.isPlaying || steam.isPlaying || sp.OnFire || anim.GetBool("isOn"));
         M(d).NoAction = true; sp.LightFire(); False(sp.OnFire);
         M(d).NoAction = false; sp.LightFire(); True(sp.OnFire && anim.GetBool("isOn"));
-    }
-
-    [Fact]
-    public void UfoAbductsTheUfoDuckOnlyAtNight()
-    {
-        GameObject d = D(typeof(Animator), typeof(MeshRenderer));
-        var u = d.AddComponent<UfoDuck>();
-        u.TimeEvent = 1; u.ForceToApply = 5; u.FadeMat = new Material("Fade"); On(d);
-        Run(1.5f); False(s.Ufo.activeSelf || u.EventStarted);
-        EnviroManager.instance.Time.hours = 22;
-        Run(1); True(u.EventStarted && s.Ufo.activeSelf);
-        Run(2); Equal(new Vector3(0, 5, 0), Force(u));
-        True(G<MeshRenderer>(d).sharedMaterial == u.FadeMat && d.transform.position.y > 1);
-        Equal(new[] { "Activate" }, G<Animator>(d).triggersSet);
-        Run(6); False(s.Ufo.activeSelf);
-    }
-
-    [Fact]
-    public void PiercingDuckPiercesAFlamingoOnce()
-    {
-        GameObject flam = P.Node("Flamingo", null, typeof(Animator), typeof(AudioSource), typeof(FlamingoManager));
-        G<AudioSource>(flam).clip = P.Clip("Pop");
-        var body = N<BoxCollider>(flam);
-        body.tag = "flamingo"; body.isTrigger = true;
-        flam.transform.position = X(10);
-        GameObject d = D(typeof(PiercingDuck)); On(flam); On(d);
-        var fm = G<FlamingoManager>(flam);
-        Step(); False(fm.Pierced);
-        for (int i = 0; i < 4; i++) { d.transform.position = X(i % 2 == 0 ? 10 : 0); Step(); }
-        True(fm.Pierced && AchievementsManager.IsDone(AchievementType.Flamingo));
-        Equal(new[] { "pierce" }, G<Animator>(flam).triggersSet);
     }
 
     [Fact]

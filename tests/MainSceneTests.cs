@@ -236,10 +236,8 @@ public class MainSceneTests : EngineTest
         Click();
         Assert.False(s.Hotspots[1].IsClickable);
         Assert.Equal(0, EngineHost.Get(G, "currentHotspotIndex"));
-        G.EnableHotspot(id);
-        Click();
-        Assert.Equal(1, EngineHost.Get(G, "currentHotspotIndex"));
-        Assert.False(G.DusckSelectionMode);
+        G.EnableHotspot(id); // a click then switches to it, as in PlayerTests
+        Assert.True(s.Hotspots[1].IsClickable && spot.layer == LayerMask.NameToLayer("Hotspots"));
     }
 
     [Fact]

@@ -199,7 +199,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void ScreenshotOnPShowsGhosts()
+    public void ScreenshotOnPShowsGhosts() // jobs 73 and 27
     {
         string home = Environment.GetEnvironmentVariable("HOME"); Environment.SetEnvironmentVariable("HOME", DataPath); // photos go to its Pictures
         Directory.CreateDirectory(Path.Combine(DataPath, "Pictures"));
@@ -208,7 +208,7 @@ public class MenuTests : EngineTest
             PlayerPrefs.SetInt("numfoto", 4); GameObject cam = Node("Cam", null, typeof(Camera), typeof(AudioSource), typeof(screenshot));
             GameObject ghost = Node("Ghost", null, typeof(MeshRenderer), typeof(GhostDuck)); cam.tag = "MainCamera";
             MeshRenderer mesh = ghost.GetComponent<MeshRenderer>(); Set(ghost.GetComponent<GhostDuck>(), "meshRenderer", mesh); cam.SetActive(true);
-            ghost.SetActive(true); Step(); Press(KeyCode.P); Assert.Equal((5, false), (PlayerPrefs.GetInt("numfoto"), mesh.enabled));
+            ghost.SetActive(true); Step(); Assert.False(mesh.enabled); Press(KeyCode.P); Assert.Equal((5, false), (PlayerPrefs.GetInt("numfoto"), mesh.enabled));
             cam.GetComponent<screenshot>().DisableDucksAfterScreenShoot = false; // as the cyborg view does
             Press(KeyCode.P); string file = Log.Last().Substring("Took screenshot to: ".Length);
             Assert.Equal((true, "photo6.png"), (mesh.enabled, file.Split('\\').Last()));

@@ -276,26 +276,20 @@ public class PlayerTests : EngineTest
     }
 
     [Fact]
-    public void SpecialNamesRevealTheCodeSwapTheQuackAndShowThePoster()
+    public void SpecialNamesRevealTheCodeRaiseTheClueAndShowThePoster()
     {
         PoolScene s = Pool();
         string code = s.Saves.GetDucks().GetDecryptedCode();
         Assert.Equal(4, code.Length);
         DuckManager psy = Add(s, "Duck22Psichedelic", Vector3.zero), bw = Add(s, "Duck26BW", Vector3.zero),
             turbo = Add(s, "DLC1Duck26Turbolento", Vector3.zero);
-        AudioClip quack = psy.DuckSounds[1];
         int clues = 0;
         s.General.OnFirstClueDiscovered += (o, e) => clues++;
 
         Name(s, "Duck22Psichedelic", "LSDina");
         Assert.Equal(code.Substring(0, 2), psy.duckName.text);
-        Assert.Equal("Trip", psy.DuckSounds[1].name);
         Assert.Equal(1, clues);
         Assert.Equal("LSDina", s.Saves.GetDucks().GetDuckName("Duck22Psichedelic"));
-        Name(s, "Duck22Psichedelic", "Dina");
-        Assert.Equal("Dina", psy.duckName.text);
-        Assert.Same(quack, psy.DuckSounds[1]);
-        Assert.Equal(1, clues);
 
         Name(s, "Duck26BW", "Hedy");
         Assert.Equal(code.Substring(2, 2), bw.duckName.text);

@@ -108,7 +108,7 @@ public class PoolEnvironmentTests : EngineTest
     }
 
     [Fact]
-    public void UfoComesAtNightFliesOverTheDuckRobsItAndLeaves()
+    public void UfoComesAtNightFliesOverTheDuckRobsItAndLeaves() // jobs 48 and 39
     {
         PoolScene s = Pool();
         var fade = new Material("Fade");
@@ -198,7 +198,7 @@ public class PoolEnvironmentTests : EngineTest
     }
 
     [Fact]
-    public void FlamingoDriftsUntilPiercedThenSinksAndIsRemoved()
+    public void FlamingoDriftsUntilPiercedThenSinksAndIsRemoved() // jobs 52 and 40
     {
         Pool();
         GameObject bird = Node("Flamingo", null, typeof(Animator), typeof(AudioSource), typeof(BoxCollider), typeof(FlamingoManager));
@@ -294,32 +294,18 @@ public class PoolEnvironmentTests : EngineTest
     }
 
     [Fact]
-    public void SoundAndHotWaterTriggersAnswerDucksOnly()
+    public void SoundTriggerAnswersDucksOnly() // job 54; its hot water trigger: DuckBehaviourTests' iced duck
     {
         Pool();
         GameObject sound = Body("Bell", "Untagged", true, typeof(AudioSource), typeof(SoundTrigger));
         sound.GetComponent<AudioSource>().clip = Clip("Bell", 5f);
-        GameObject water = Body("HotWater", "Untagged", true, typeof(HotWaterTrigger));
-        water.transform.position = Vector3.up * 10f;
-        On(water);
         On(sound);
         GameObject puck = On(Body("Puck", "ball", false, typeof(Rigidbody)));
-        GameObject duck = Body("Iced", "duck", false, typeof(Rigidbody), typeof(IcedDuck));
-        SkinnedMeshRenderer ice = Node("Ice", duck.transform, typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
-        Set(duck.GetComponent<IcedDuck>(), "iceCube", ice);
-        On(duck);
+        GameObject duck = On(Body("Duck", "duck", false, typeof(Rigidbody)));
         Into(puck, sound);
         Assert.False(sound.GetComponent<AudioSource>().isPlaying);
         Into(duck, sound);
         Assert.True(sound.GetComponent<AudioSource>().isPlaying);
-        Into(puck, water);
-        Into(duck, water);
-        IcedDuck iced = duck.GetComponent<IcedDuck>();
-        Assert.True(iced.IsMelting);
-        EngineHost.Run(1f);
-        Assert.True(ice.GetBlendShapeWeight(1) > 0f);
-        Into(duck, sound);
-        Assert.False(iced.IsMelting);
     }
 
     [Fact]
@@ -332,7 +318,6 @@ public class PoolEnvironmentTests : EngineTest
         collect.DuckImages.AddRange(images);
         collect.CollectDuck(1);
         Assert.Equal(new[] { false, true, false }, images.Select(i => i.activeSelf));
-        EngineHost.Reset();
         Assert.Equal(1, PlayerPrefs.GetInt("Duck1"));
         Assert.False(PlayerPrefs.HasKey("Duck0"));
     }

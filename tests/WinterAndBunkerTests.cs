@@ -114,9 +114,7 @@ public class WinterAndBunkerTests : EngineTest
         Run(121, 0.1f); // none came: leaves empty on time
         False(cabin.IsWaiting || Barrier() || IsDone(A.Funicular));
 
-        DuckManager lost = D("DuckLost", V(2000)); // drifted out to sea
-        Tick();
-        False(On(lost) || Has(lost.gameObject));
+        DuckManager lost = D("DuckLost", V(2000)); // drifted out to sea: the cabin rescues it (PlayerTests)
         cc.OpenDoorDown(); Run(3.1f);
         cc.CloseDoorDown(); Run(120.5f, 0.1f);
         cc.OnGoToIcePool();
@@ -184,17 +182,16 @@ public class WinterAndBunkerTests : EngineTest
     }
 
     [Fact]
-    public void FirstClueShowsCodeAndMakesRadioClickable()
+    public void FirstClueMakesRadioClickable()
     {
         s = Pool();
         HotspotIdentifier spot = S(R<HotspotIdentifier>(default, Box), "hotspotID", 2);
         S(R<FirstClueRadio>(default), "radioHotspot", spot);
         s.Hotspots[2].IsClickable = false;
-        DuckManager psy = D("Duck22Psichedelic", default);
+        D("Duck22Psichedelic", default);
         Go();
         False(s.Hotspots[2].IsClickable);
         s.Book.GetUI("Duck22Psichedelic").OnNameEdited("LSDina");
-        Equal(s.Saves.GetDucks().GetDecryptedCode().Substring(0, 2), psy.duckName.text);
         True(s.Hotspots[2].IsClickable && spot.gameObject.layer == LayerMask.NameToLayer("Hotspots"));
     }
 
