@@ -178,10 +178,10 @@ public class MenuTests : EngineTest
         var list = new[] { "Base", "Winter" }.Select(id => Set(ScriptableObject.CreateInstance<Stage>(), "stageID", id, "sceneAsset",
             new AssetReference(id), "boundDLC", SetsManager.instance.GetSet(id).GetBoundDLC(), "stageName", new LocalizedString("UI", id)));
         var stages = Set(menu.GetComponent<StageManager>(), "stages", list.ToList(), "duckLoading", UI<Image>(menu), "barLoading", bar, "duckEndPosition", menu.transform);
-        Text name = UI<Text>(menu);
-        var sel = Set(menu.GetComponent<StageSelector>(), "dlcManager", dlc, "stageNameText", name, "stagePreviewImage", image, "stageUnlocked", Color.white, "stageLocked", Color.gray);
+        Text name = UI<Text>(menu); Color gray = new Color(0.5f, 0.5f, 0.5f);
+        var sel = Set(menu.GetComponent<StageSelector>(), "dlcManager", dlc, "stageNameText", name, "stagePreviewImage", image, "stageUnlocked", Color.white, "stageLocked", gray);
         int clicks = 0; sel.OnClick.AddListener(() => clicks++); menu.SetActive(true); Step(); sel.AdvanceStage(); sel.AdvanceStage();
-        Assert.Equal(("Winter", Color.gray), (name.text, image.color));
+        Assert.Equal(("Winter", gray), (name.text, image.color));
         sel.SetStage(); // locked: the store page instead
         Assert.Equal((0, null, 1001u), (clicks, stages.NextStage, SteamFriends.StorePagesRequested.Single().m_AppId));
         sel.BackStage(); sel.SetStage(); Assert.Equal(("Pool", Color.white, 1, "Base"), (name.text, image.color, clicks, stages.NextStage));
@@ -212,7 +212,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void ScreenshotOnPShowsGhosts()
+    public void ScreenshotOnPShowsGhosts() // jobs 73 and 27
     {
         string home = Environment.GetEnvironmentVariable("HOME"); Environment.SetEnvironmentVariable("HOME", DataPath); // photos go to its Pictures
         Directory.CreateDirectory(Path.Combine(DataPath, "Pictures"));
@@ -220,7 +220,7 @@ public class MenuTests : EngineTest
         {
             PlayerPrefs.SetInt("numfoto", 4); PoolScene s = Pool(); GameObject ghost = Node("Ghost", null, typeof(MeshRenderer), typeof(GhostDuck));
             MeshRenderer mesh = ghost.GetComponent<MeshRenderer>(); Set(ghost.GetComponent<GhostDuck>(), "meshRenderer", mesh);
-            ghost.SetActive(true); Step(); Press(KeyCode.P); Assert.Equal((5, false), (PlayerPrefs.GetInt("numfoto"), mesh.enabled));
+            ghost.SetActive(true); Step(); Assert.False(mesh.enabled); Press(KeyCode.P); Assert.Equal((5, false), (PlayerPrefs.GetInt("numfoto"), mesh.enabled));
             s.Camera.GetComponent<screenshot>().DisableDucksAfterScreenShoot = false; // as the cyborg view does
             Press(KeyCode.P); string file = Log.Last().Substring("Took screenshot to: ".Length);
             Assert.Equal((true, "photo6.png"), (mesh.enabled, file.Split('\\').Last()));

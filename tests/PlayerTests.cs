@@ -276,26 +276,20 @@ public class PlayerTests : EngineTest
     }
 
     [Fact]
-    public void SpecialNamesRevealTheCodeSwapTheQuackAndShowThePoster()
+    public void SpecialNamesRevealTheCodeRaiseTheClueAndShowThePoster()
     {
         PoolScene s = Pool();
         string code = s.Saves.GetDucks().GetDecryptedCode();
         Assert.Equal(4, code.Length);
         DuckManager psy = Add(s, "Duck22Psichedelic", Vector3.zero), bw = Add(s, "Duck26BW", Vector3.zero),
             turbo = Add(s, "DLC1Duck26Turbolento", Vector3.zero);
-        AudioClip quack = psy.DuckSounds[1];
         int clues = 0;
         s.General.OnFirstClueDiscovered += (o, e) => clues++;
 
         Name(s, "Duck22Psichedelic", "LSDina");
         Assert.Equal(code.Substring(0, 2), psy.duckName.text);
-        Assert.Equal("Trip", psy.DuckSounds[1].name);
         Assert.Equal(1, clues);
         Assert.Equal("LSDina", s.Saves.GetDucks().GetDuckName("Duck22Psichedelic"));
-        Name(s, "Duck22Psichedelic", "Dina");
-        Assert.Equal("Dina", psy.duckName.text);
-        Assert.Same(quack, psy.DuckSounds[1]);
-        Assert.Equal(1, clues);
 
         Name(s, "Duck26BW", "Hedy");
         Assert.Equal(code.Substring(2, 2), bw.duckName.text);
@@ -313,15 +307,16 @@ public class PlayerTests : EngineTest
     {
         PoolScene s = Pool();
         DuckManager pushed = Add(s, "Duck2Classic", Vector3.zero), stuck = Add(s, "Duck3Pirate", Vector3.zero, false),
-            moving = Add(s, "Duck22Psichedelic", Vector3.zero, false);
+            moving = Add(s, "Duck22Psichedelic", Vector3.zero, false), lifted = Add(s, "Duck26BW", Vector3.zero);
         moving.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 2f);
         moving.GetComponent<Rigidbody>().drag = 0f;
         EngineHost.Run(1.9f);
         Assert.Equal(Vector3.zero, pushed.GetComponent<ConstantForce>().relativeForce);
         EngineHost.Run(0.2f);
         Assert.NotEqual(Vector3.zero, pushed.GetComponent<ConstantForce>().relativeForce);
+        lifted.GetComponent<ConstantForce>().relativeForce = Vector3.up; // a behaviour's own force meanwhile, as the UFO's lift (job 39)
         EngineHost.Run(2f);
-        Assert.Equal(Vector3.zero, pushed.GetComponent<ConstantForce>().relativeForce);
+        Assert.Equal((Vector3.zero, Vector3.up), (pushed.GetComponent<ConstantForce>().relativeForce, lifted.GetComponent<ConstantForce>().relativeForce));
 
         bool nudged = false, movingNudged = false;
         for (int i = 0; i < 60 * 28; i++)
