@@ -17,7 +17,7 @@ public class AudioMixerController : MonoBehaviour
     void Start()
     {
         //CONVERT TO DECIBEL VALUE
-        minVolume = Mathf.Log(0.001f) * 20f;
+        minVolume = Mathf.Log10(0.001f) * 20f;
         //LOADS FROM AUDIO MIXER INSTANCE
         sfxMixer = AudioMixers.instance.sfxMixer;
         enabled = false;

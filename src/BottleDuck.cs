@@ -42,7 +42,7 @@ public class BottleDuck : MonoBehaviour, ICrashable
         // breaks.
         glassPiece.transform.parent = null;
         glassPiece.SetActive(true);
-        glassPiece.GetComponent<Rigidbody>().AddRelativeForce(glassPiece.transform.forward * 8, ForceMode.Impulse);
+        glassPiece.GetComponent<Rigidbody>().AddForce(glassPiece.transform.forward * 8, ForceMode.Impulse);
         
         ship.transform.parent = null;
         // The ship gets a fresh Rigidbody with angular drag 1. Its children are shown, and its
@@ -54,7 +54,7 @@ public class BottleDuck : MonoBehaviour, ICrashable
             ship.transform.GetChild(i).gameObject.SetActive(true);
         // The ship is pushed along the glass piece's forward with impulse 2, against 8 for the
         // glass.
-        shipRb.AddRelativeForce(glassPiece.transform.forward * 2, ForceMode.Impulse);
+        shipRb.AddForce(glassPiece.transform.forward * 2, ForceMode.Impulse);
 
 
         if (!AchievementsManager.IsDone(AchievementType.BottleBroke))

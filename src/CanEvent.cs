@@ -25,7 +25,7 @@ public class CanEvent : MonoBehaviour
         CheckMissionProgresses();
     }
 
-    private void OnDisable()
+    private void OnDestroy()
     {
         InventoryManager.Instance.OnItemAddedToInventory -= UpdateMission;
     }

@@ -95,6 +95,8 @@ public class EnvEventsManager : MonoBehaviour
     {
         yield return new WaitForSeconds(0.25f);
         currentLight++;
+        if (currentLight >= PoolLights.Length)
+            yield break;
 
         PoolLights[currentLight].SetActive(true);
 
@@ -111,6 +113,8 @@ public class EnvEventsManager : MonoBehaviour
     {
         yield return new WaitForSeconds(0.25f);
         currentLight++;
+        if (currentLight >= PoolLights.Length)
+            yield break;
 
         PoolLights[currentLight].SetActive(false);
 

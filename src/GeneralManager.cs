@@ -134,7 +134,7 @@ public class GeneralManager : MonoBehaviour
     [SerializeField] private Transform seasonDucksParent;
     public bool CanSwitchHotSpotWithButton = true;
 
-    private List<DuckManager> seasonDucks;
+    private List<DuckManager> seasonDucks = new List<DuckManager>();
     private int seasonDucksSpawned;
 
     // Container Open
@@ -436,7 +436,7 @@ public class GeneralManager : MonoBehaviour
         }
 
         // Leaving the duck view ends the current duck's selection state.
-        if (oldHotspot == 0 && currentHotspotIndex != 0)
+        if (oldHotspot == 0 && currentHotspotIndex != 0 && CurrentDuck >= 0)
         {
             Ducks[CurrentDuck].GetComponent<DuckManager>().OnDuckSelectionEnd();
         }
@@ -496,7 +496,7 @@ public class GeneralManager : MonoBehaviour
         if (CurrentDuck >= 0)
             Ducks[CurrentDuck].GetComponent<DuckManager>().OnDuckSelectionEnd();
 
-        if (duckIndex == -1)
+        if (duckIndex == -1 && Ducks.Count > 0)
         {
             do
             {
@@ -575,7 +575,8 @@ public class GeneralManager : MonoBehaviour
             // saveSpawn is false because these ids are already in inSceneDucks.
             StartCoroutine(SpawnDuckAsync(ducks[i], false));
         }
-        spawnStop = false;
+        // Spawning goes on as the cooldown bar shows it, so a Y press during the respawn is kept.
+        spawnStop = !duckCooldownParent.gameObject.activeSelf;
     }
 
     /// <summary>
@@ -605,7 +606,7 @@ public class GeneralManager : MonoBehaviour
         string getterString;
 
         // if the string is not in the common ducks
-        if (seasonEvent && fixedID != null && !ducksToSpawn.ContainsKey(fixedID))
+        if (seasonEvent && fixedID != null && !allDucks.ContainsKey(fixedID))
         {
             DuckManager seasonDuckManager = null;
             getterString = fixedID;
@@ -767,7 +768,7 @@ public class GeneralManager : MonoBehaviour
         {
             if (Input.GetMouseButtonDown(0) || Input.GetKeyDown(KeyCode.Space))
             {
-                if (!OnSunChair)
+                if (!OnSunChair && Time.time >= nextQuackTime)
                 {
                     Ducks[CurrentDuck].GetComponent<DuckManager>().PlaySound();
                     nextQuackTime = Time.time + quackDelay;
@@ -1051,6 +1052,9 @@ public class GeneralManager : MonoBehaviour
         if (addToList)
         {
             Ducks.Add(duckManager.gameObject);
+            // With no duck left to select, the one that comes in is the current duck.
+            if (CurrentDuck == -1)
+                CurrentDuck = Ducks.Count - 1;
             ducksCounterTxt.text = Ducks.Count.ToString();
         }
     }

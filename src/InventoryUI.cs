@@ -31,7 +31,7 @@ public class InventoryUI : MonoBehaviour
         }
     }
 
-    void OnDisable()
+    void OnDestroy()
     {
         InventoryManager.Instance.OnItemAddedToInventory -= OnItemAdded;
     }

@@ -45,6 +45,15 @@ public class KeypadMgr : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// A disable stops a running check, so input is let through again; the next press checks the
+    /// text that is still there.
+    /// </summary>
+    void OnDisable()
+    {
+        isCheckingCode = false;
+    }
+
     public void OpenDoor()
     {
         IsOpen = true;

@@ -45,11 +45,11 @@ public class RadioTuner : MonoBehaviour
             float station = currentFrequency - currentStationIndex;
             float previousStation;
             float noiseVolume;
-            // Within the tolerance of a slot, that slot plays at full volume and the next slot is
+            // Within the tolerance of a slot, that slot plays at its peak volume and the next slot is
             // silent.
             if (station <= stationTolerance)
             {
-                previousStation = maxVolume;
+                previousStation = (currentStationIndex == 1? 0.45f : maxVolume);
                 noiseVolume = 0;
             }
             else
@@ -61,6 +61,10 @@ public class RadioTuner : MonoBehaviour
                 previousStation = (currentStationIndex == 1? 0.45f : maxVolume) * (1 - diff);
                 noiseVolume = maxVolume * diff;
             }
+
+            // Stations the dial has left fall silent; the slots it is between are set below.
+            foreach (AudioSource s in stations)
+                s.volume = 0;
 
             if (currentStationIndex % 2 == 0) // Set one station 
             {

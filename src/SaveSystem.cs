@@ -1,13 +1,17 @@
 using UnityEngine;
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
+using System.Text.RegularExpressions;
 
 public static class SaveSystem
 {
     public static bool Save(SaveFile dataToSave, int saveSlot = 0)
     {
         BinaryFormatter formatter = new BinaryFormatter();
-        FileStream stream = new FileStream(Application.persistentDataPath + "/SaveSlot" + saveSlot.ToString() + ".sav", FileMode.Create);
+        using FileStream stream = new FileStream(Application.persistentDataPath + "/SaveSlot" + saveSlot.ToString() + ".sav", FileMode.Create);
 
         GameData data = new GameData(dataToSave);
 
@@ -20,7 +24,7 @@ public static class SaveSystem
     public static bool SaveDucks(DucksFile dataToSave)
     {
         BinaryFormatter formatter = new BinaryFormatter();
-        FileStream stream = new FileStream(Application.persistentDataPath + "/Ducks.sav", FileMode.Create);
+        using FileStream stream = new FileStream(Application.persistentDataPath + "/Ducks.sav", FileMode.Create);
 
         DucksData data = new DucksData(dataToSave);
 
@@ -33,7 +37,7 @@ public static class SaveSystem
     public static bool SaveSettings(SettingsFile dataToSave)
     {
         BinaryFormatter formatter = new BinaryFormatter();
-        FileStream stream = new FileStream(Application.persistentDataPath + "/Settings" + ".sav", FileMode.Create);
+        using FileStream stream = new FileStream(Application.persistentDataPath + "/Settings" + ".sav", FileMode.Create);
 
         SettingsData data = new SettingsData(dataToSave);
 
@@ -49,7 +53,8 @@ public static class SaveSystem
         if (File.Exists(path))
         {
             BinaryFormatter formatter = new BinaryFormatter();
-            FileStream stream = new FileStream(path, FileMode.Open);
+            formatter.Binder = new SaveTypesBinder();
+            using FileStream stream = new FileStream(path, FileMode.Open);
 
             GameData data = formatter.Deserialize(stream) as GameData;
             if (data.stageID == null)
@@ -72,7 +77,8 @@ public static class SaveSystem
         if (File.Exists(path))
         {
             BinaryFormatter formatter = new BinaryFormatter();
-            FileStream stream = new FileStream(path, FileMode.Open);
+            formatter.Binder = new SaveTypesBinder();
+            using FileStream stream = new FileStream(path, FileMode.Open);
 
             DucksData data = formatter.Deserialize(stream) as DucksData;
             stream.Close();
@@ -93,7 +99,8 @@ public static class SaveSystem
         if (File.Exists(path))
         {
             BinaryFormatter formatter = new BinaryFormatter();
-            FileStream stream = new FileStream(path, FileMode.Open);
+            formatter.Binder = new SaveTypesBinder();
+            using FileStream stream = new FileStream(path, FileMode.Open);
 
             SettingsData data = formatter.Deserialize(stream) as SettingsData;
             stream.Close();
@@ -136,5 +143,26 @@ public static class SaveSystem
     {
         string path = Application.persistentDataPath + "/SaveSlot" + saveSlot.ToString() + ".sav";
         return System.IO.File.Exists(path);
+    }
+
+    /// <summary>
+    /// Lets the formatter build only the types that the save files hold; a file holding any other
+    /// type is refused.
+    /// </summary>
+    class SaveTypesBinder : SerializationBinder
+    {
+        static readonly Type[] saveTypes = { typeof(GameData), typeof(DucksData), typeof(SettingsData), typeof(DuckNames), typeof(List<string>), typeof(List<DuckNames>) };
+
+        static string WithoutAssemblies(string typeName) => Regex.Replace(typeName, @",[^\[\]]*\]", "]");
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            foreach (Type type in saveTypes)
+            {
+                if (WithoutAssemblies(type.FullName) == WithoutAssemblies(typeName))
+                    return type;
+            }
+            throw new SerializationException("A save file may not hold " + typeName);
+        }
     }
 }

@@ -92,7 +92,8 @@ public class SetsManager : MonoBehaviour
     public void AddSet(string addedSet, bool addToSave = true)
     {
         DuckSet findSet = GetSet(addedSet);
-        AddSet(findSet, addToSave);
+        if (findSet != null)
+            AddSet(findSet, addToSave);
     }
     /// <summary>
     /// Add loaded set class
@@ -127,7 +128,8 @@ public class SetsManager : MonoBehaviour
     public void RemoveSet(string addedSet)
     {
         DuckSet findSet = GetSet(addedSet);
-        RemoveSet(findSet);
+        if (findSet != null)
+            RemoveSet(findSet);
     }
     /// <summary>
     /// Remove loadedClass.

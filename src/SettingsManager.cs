@@ -79,7 +79,7 @@ public class SettingsManager : MonoBehaviour
         settings.Load();
         StartCoroutine(SetLanguage(settings));
 
-        if (settings.resIndex == -1 && settings.maxRes != maxRes)
+        if (settings.resIndex == -1 || settings.maxRes != maxRes)
             resolutionsDropdown.value = currentResolutionIndex;
         else
             resolutionsDropdown.value = settings.resIndex;
@@ -157,6 +157,7 @@ public class SettingsManager : MonoBehaviour
         Resolution resolution = resolutions[resolutionIndex];
         Screen.SetResolution(resolution.width, resolution.height, Screen.fullScreen);
         Saves.instance.GetSettings().resIndex = resolutionIndex;
+        Saves.instance.GetSettings().maxRes = maxRes;
         if (saveSettings)
             Saves.instance.GetSettings().Save();
     }

@@ -138,7 +138,7 @@ public class SmoothMouseLook : MonoBehaviour
 
     /// <summary>
     /// Turns the rig slowly, back and forth between the yaw limits, and every few seconds moves to
-    /// a random view or a random duck.
+    /// a random view or, while there are ducks, a random duck.
     /// </summary>
     private void AutoCameraUpdate()
     {
@@ -155,7 +155,7 @@ public class SmoothMouseLook : MonoBehaviour
 
         if (Random.value < 0.5f)
             GeneralManager.Instance.SwitchOnRandomHotSpot();
-        else
+        else if (GeneralManager.Instance.Ducks.Count > 0)
             GeneralManager.Instance.SelectRandomDuck();
     }
 

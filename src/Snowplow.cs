@@ -13,6 +13,7 @@ public class Snowplow : MonoBehaviour
     private float operationEndAtTime;
     [SerializeField] private float zone1DetectionRadius = 30f;
     private bool detectCollision = true;
+    private Coroutine wallCollision;
     [SerializeField] private IcePool icePool;
     [SerializeField] private TurnStile turnStile;
     [SerializeField] private Animator shutterAnimator;
@@ -255,7 +256,10 @@ public class Snowplow : MonoBehaviour
             if (detectCollision || !other.CompareTag("duck"))
             {
                 detectCollision = false;
-                StartCoroutine(OnWallCollision());
+                // A new hit ends the back-off already running, so only one steers the plough.
+                if (wallCollision != null)
+                    StopCoroutine(wallCollision);
+                wallCollision = StartCoroutine(OnWallCollision());
             }
         }
         else if (comeBackToBase && other.gameObject.name == "SnowPlowTrigger")

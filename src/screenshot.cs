@@ -91,11 +91,13 @@ public class screenshot : MonoBehaviour {
             // Clearing the target lets the camera draw to the screen again.
             activecam.targetTexture = null;
             RenderTexture.active = null;
+            Destroy(rt);
             if (DisableDucksAfterScreenShoot)
             {
                 SetDucksStatus(false);
             }
             byte[] bytes = screenShot.EncodeToPNG();
+            Destroy(screenShot);
             string filename;
 
             // This local path is used instead of the field. The separators are backslashes.

@@ -144,6 +144,22 @@ public class MainSceneTests : EngineTest
     }
 
     [Fact]
+    public void SeasonEventWithNoContainedDucksLoadsARepeatedDuckTwiceAndSpawns()
+    {
+        PoolScene s = Scene(false);
+        ((List<DuckSet>)EngineHost.Get(SetsManager.instance, "duckSets")).Add(MakeSet(s, "SeasonalSet"));
+        EngineHost.Set(s.General, "seasonEvent", true);
+        SaveFile save = Save(s);
+        save.inSceneDucks = new List<string> { "Duck3Pirate", "Duck3Pirate" };
+        save.nextSpawnTime = 120f;
+        save.isLoading = true;
+        EngineHost.Run(2f);
+        Assert.Equal(new[] { "Duck1Base", "Duck3Pirate", "Duck3Pirate" }, G.Ducks.Select(d => d.GetComponent<DuckManager>().duckID));
+        NextSpawn();
+        Assert.Equal(4, G.Ducks.Count);
+    }
+
+    [Fact]
     public void SeasonEventSpawnsContainedDucksAndAClickOpensOne()
     {
         PoolScene s = Scene(false);
@@ -255,6 +271,7 @@ public class MainSceneTests : EngineTest
         Assert.False(Quacking(G.Ducks[0]));
         Press(KeyCode.Tab);
         Assert.Equal(0, G.CurrentDuck);
+        EngineHost.Run(0.3f);
         Press(KeyCode.Space);
         Assert.True(Quacking(G.Ducks[0]));
 

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
@@ -86,7 +88,7 @@ public class MenuTests : EngineTest
         mixer.SetFloat("SFXVolume", -10f); src.SetActive(true); group.SetActive(true); Step(); // the first frame keeps the volume
         Assert.Equal((0f, AudioMixers.instance.musicMixer), (s[0].volume, src.GetComponent<AudioSource>().outputAudioMixerGroup));
         var fade = src.GetComponent<AudioMixerController>(); fade.StartFadeDown(1f); Run(1.1f);
-        Assert.Equal((Mathf.Log(0.001f) * 20f, false), (Vol(mixer, "SFXVolume"), fade.enabled));
+        Assert.Equal((-60f, false), (Vol(mixer, "SFXVolume"), fade.enabled));
         fade.StartFadeUp(1f); sources.StartFadeUp(1f); Run(1.1f); Assert.Equal((-10f, 1f, 0.4f), (Vol(mixer, "SFXVolume"), s[0].volume, s[1].volume));
     }
 
@@ -95,7 +97,7 @@ public class MenuTests : EngineTest
     {
         SettingsFile f = MakeSaves().GetSettings(); AudioMixer mixer = Mixers(); Locale en = AddLocale("en-US"); Locale it = AddLocale("it-IT");
         f.Load(); // no file yet
-        (f.musicVolume, f.sfxVolume, f.windowed, f.showNamed, f.cinematicCamera, f.resIndex, f.languageIndex) = (0.5f, 0.25f, true, false, false, 1, 1);
+        (f.musicVolume, f.sfxVolume, f.windowed, f.showNamed, f.cinematicCamera, f.resIndex, f.maxRes, f.languageIndex) = (0.5f, 0.25f, true, false, false, 1, Screen.resolutions.Length, 1);
         f.Save(); GameObject menu = Node("Menu", null, typeof(SettingsManager)); var m = menu.GetComponent<SettingsManager>(); var t = new List<Toggle>();
         foreach (string n in new[] { "fullscreen", "showNames", "cinematicCamera" })
         {
@@ -151,6 +153,8 @@ public class MenuTests : EngineTest
         SaveSystem.ConvertSave(); Assert.True(SaveSystem.SaveExists(0) && SaveSystem.CheckSaves()); SaveSystem.Delete(0); Assert.False(SaveSystem.SaveExists(0));
         DucksFile ducks = Saves.instance.GetDucks(); // the collection file
         ducks.ducksFound.Add("D2"); ducks.Save(); ducks.Load(); Assert.Equal("D2", ducks.ducksFound.Last());
+        using (FileStream other = File.Create(Path.Combine(DataPath, "SaveSlot2.sav"))) new BinaryFormatter().Serialize(other, new System.Collections.Hashtable());
+        var notASave = new GameData(); Assert.Throws<SerializationException>(() => SaveSystem.Load(ref notASave, 2)); // a file of another type is refused
     }
 
     [Fact]
@@ -159,6 +163,7 @@ public class MenuTests : EngineTest
         DLCManager dlc = DlcMenu(out SetToggle[] t);
         foreach (SetToggle s in t) s.GetToggle().onValueChanged.AddListener(s.Set); // as the menu scene wires them
         dlc.PopulateDLCs(); Assert.Equal("BaseBase", Added());
+        SetsManager.instance.AddSet("Gone"); SetsManager.instance.RemoveSet("Gone"); Assert.Equal("BaseBase", Added()); // a set no longer in the game
         Assert.Equal((false, true, false, false), (t[1].gameObject.activeSelf, On(t[2], 1), On(t[2], 0), dlc.CheckDLC(DLCs.DLC1)));
         t[2].OpenStore(); Assert.Equal(1001u, SteamFriends.StorePagesRequested.Single().m_AppId); Saves.instance.GetDucks().ducksFound.Add("SeasonDuck");
         dlc.PopulateDLCs(); Assert.True(t[1].gameObject.activeSelf && t[1].GetToggle().isOn); // a seasonal duck was found

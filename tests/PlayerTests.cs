@@ -214,6 +214,11 @@ public class PlayerTests : EngineTest
         Assert.Equal(0, s.General.CurrentDuck); // and moves on when its duck goes
         Assert.True(AchievementsManager.IsDone(AchievementType.OpenSea));
         Assert.Contains("Achievement: OpenSea", Log);
+        s.BaseDuck.transform.position = new Vector3(0f, -1001f, 0f); // the last duck goes too
+        EngineHost.Step();
+        Assert.Empty(s.General.Ducks);
+        EngineHost.Run(121f);
+        Assert.Same(s.General.Ducks[0], s.General.GetCurrentDuck()); // the next one to come is followed
     }
 
     [Fact]

@@ -245,13 +245,14 @@ public class WinterAndBunkerTests : EngineTest
         True(mat() == "Wrong" && display.text == "" && !pad.IsOpen);
         Run(1.05f);
         Equal("Idle", mat());
-        Type(code); Run(1.05f);
+        Type(code); pad.gameObject.SetActive(false); pad.gameObject.SetActive(true); // disabled while checking
+        Type("0"); Run(1.05f); // the next press checks the code still there
         True(mat() == "Ok" && pad.IsOpen && !key.gameObject.activeInHierarchy && !s.General.CanSwitchHotSpotWithButton);
 
         Run(2.1f); // black: view switched
         True(On(black) && black.color.a >= 1 && View().Equals(4));
         Run(6.5f);
-        True(!On(black) && radio.volume == 0 && Sfx() < sfx0 - 100);
+        True(!On(black) && radio.volume == 0 && Sfx() == -60f);
         Equal(0.6f, amb.volume, 3);
         Run(40f); True(View().Equals(4)); // no cinematic camera inside
         bunker.OnBunkerExit(); Run(2.1f);
@@ -288,10 +289,11 @@ public class WinterAndBunkerTests : EngineTest
         glitch.enabled = false;
         S(add, "itemToAdd", b, "pauseManager", C<PauseManager>(s.General), "inventoryUI", ui, "errorSource", Src(), "errorSound", sfx.clip,
             "glitchFX", glitch, "glitchSFX", sfx, "IsClickable", true);
-        S(R<CanEvent>(default), "activeCans", new[] { S(canA, "itemToAdd", a), add }, "foundCans",
+        CanEvent cans = S(R<CanEvent>(default), "activeCans", new[] { S(canA, "itemToAdd", a), add }, "foundCans",
             new[] { new CanEvent.Cans { RelatedItem = a, Can = foundA }, new CanEvent.Cans { RelatedItem = b, Can = foundB } });
         Go();
         True(On(open) && foundA.activeSelf && !On(canA) && !foundB.activeSelf && spawn.childCount == 1);
+        foreach (Component c in new Component[] { inv, cans }) { c.gameObject.SetActive(false); c.gameObject.SetActive(true); } // hidden and shown again
         ClickOn(add);
         True(C<Animator>(add).GetBool("IsClicked") && !add.IsClickable);
         add.OnAnimationEnd(); // the clip's event

@@ -269,6 +269,12 @@ namespace UnityEngine
             return co;
         }
 
+        public void StopCoroutine(Coroutine routine)
+        {
+            routine.done = true;
+            coroutines.Remove(routine);
+        }
+
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in coroutines) c.done = true;
