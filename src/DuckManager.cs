@@ -10,7 +10,7 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public class DuckManager : MonoBehaviour, IForceStayUp
 {
-    public fx_buoyancy HeadBouy { get; private set; }
+    public fx_buoyancy HeadBuoy { get; private set; }
     public bool CantBeSelected;
     public bool GiveTexture = true;
     public OnDuckClicked OnDuckClickedEvent;
@@ -51,7 +51,7 @@ public class DuckManager : MonoBehaviour, IForceStayUp
 
     protected virtual void Awake()
     {
-        // Runs in Awake so HeadBouy and Buoyancies are filled before any Start reads them.
+        // Runs in Awake so HeadBuoy and Buoyancies are filled before any Start reads them.
         LoadBuoyancies();
         rb = GetComponent<Rigidbody>();
         Aux = GetComponent<AudioSource>();
@@ -106,7 +106,7 @@ public class DuckManager : MonoBehaviour, IForceStayUp
         for (int i = 2; i <= buoyancies.Length + 1; i++)
             buoyancies[i - 2] = transform.GetChild(i).gameObject;
 
-        HeadBouy = buoyancies[buoyancies.Length - 1].GetComponent<fx_buoyancy>();
+        HeadBuoy = buoyancies[buoyancies.Length - 1].GetComponent<fx_buoyancy>();
     }
 
     public void SetBuoyanciesStatus(bool status)
@@ -120,7 +120,7 @@ public class DuckManager : MonoBehaviour, IForceStayUp
     IEnumerator DisableHeadWithDelay()
     {
         yield return new WaitForSeconds(2.5f);
-        HeadBouy.gameObject.SetActive(false);
+        HeadBuoy.gameObject.SetActive(false);
     }
 
     /// <summary>
@@ -130,7 +130,7 @@ public class DuckManager : MonoBehaviour, IForceStayUp
     public void Sink()
     {
         NoAction = true;
-        HeadBouy.buoyancyStrength = 1f;
+        HeadBuoy.buoyancyStrength = 1f;
         for (int i = 0; i < buoyancies.Length - 1; i++)
             buoyancies[i].SetActive(false);
         StartCoroutine(DisableHeadWithDelay());
@@ -241,9 +241,9 @@ public class DuckManager : MonoBehaviour, IForceStayUp
     {
         if (transform.position.sqrMagnitude > squareDistanceToDespawn)
         {
-            // Despite its name, when this stays true the duck unsubscribes before removal. A
-            // rescued duck keeps its name handler, and the same flag goes to RemoveDuck.
-            bool keepSubscribed = true;
+            // While this stays true the duck unsubscribes and is destroyed on removal. A rescued
+            // duck keeps its name handler and stays, and the same flag goes to RemoveDuck.
+            bool destroy = true;
             if (isInWinterScene)
             {
                 if (duckID == "Duck8HatProp")
@@ -257,17 +257,17 @@ public class DuckManager : MonoBehaviour, IForceStayUp
                     if (duckID != "DLC1Duck4Firework" && cabin!= null && cabin.CanRescue)
                     {
                         cabin.SetRescuedDuck(this);
-                        keepSubscribed = false;
+                        destroy = false;
                     }
                 }
             }
             else if (!AchievementsManager.IsDone(AchievementType.OpenSea))
                 AchievementsManager.UnlockAchievement(AchievementType.OpenSea);
 
-            if(keepSubscribed)
+            if(destroy)
                 DuckUIManager.instance.OnDuckNameChanged -= NameChanged;
 
-            GeneralManager.RemoveDuck(gameObject, keepSubscribed);
+            GeneralManager.RemoveDuck(gameObject, destroy);
         }
         else
         {

@@ -115,11 +115,11 @@ public class GeneralManager : MonoBehaviour
     [SerializeField] private GameObject turboPoster;
     #endregion
 
-    private int oldDuckID = 0;
+    private int configuredHotspotID = 0;
 
     public static GeneralManager Instance;
 
-    public bool DusckSelectionMode { get => duckSelectionMode; }
+    public bool DuckSelectionMode { get => duckSelectionMode; }
     /// <summary>
     /// Fraction of the wait already elapsed, from 0 to 1. For example, 60 s counted of a 120 s wait
     /// gives 0.5.
@@ -470,7 +470,7 @@ public class GeneralManager : MonoBehaviour
 
         // Limits and zoom are only reapplied when the hotspot differs from the last one
         // configured, unless forced.
-        if (newHotspotID == oldDuckID && !forceChange)
+        if (newHotspotID == configuredHotspotID && !forceChange)
             return;
 
         mouseLook.minimumY = newHotspot.GetMinY();
@@ -487,7 +487,7 @@ public class GeneralManager : MonoBehaviour
 
         mouseLook.SetZoom(mouseLook.zoomMax);
 
-        oldDuckID = currentHotspotIndex;
+        configuredHotspotID = currentHotspotIndex;
     }
 
     public void ChangeDuck(int duckIndex = -1)

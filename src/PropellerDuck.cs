@@ -27,7 +27,7 @@ public class PropellerDuck : MonoBehaviour
 
     private Rigidbody rb;
     private DuckManager duckManager;
-    private float headBouyStartStrength;
+    private float headBuoyStartStrength;
     private GameObject[] buoyancies;
 
     [SerializeField]
@@ -43,9 +43,9 @@ public class PropellerDuck : MonoBehaviour
         duckManager = GetComponent<DuckManager>();
         buoyancies = duckManager.Buoyancies;
 
-        if (duckManager.HeadBouy)
+        if (duckManager.HeadBuoy)
         {
-            headBouyStartStrength = duckManager.HeadBouy.buoyancyStrength;
+            headBuoyStartStrength = duckManager.HeadBuoy.buoyancyStrength;
         }
     }
 
@@ -87,13 +87,13 @@ public class PropellerDuck : MonoBehaviour
         {
             // A near-zero head strength lets the head go under before it is switched off 1.5 s
             // later.
-            duckManager.HeadBouy.buoyancyStrength = 0.0001f;
+            duckManager.HeadBuoy.buoyancyStrength = 0.0001f;
             StartCoroutine(DisableHeadWithDelay());            
         }
         else
         {
-            duckManager.HeadBouy.buoyancyStrength = headBouyStartStrength;
-            duckManager.HeadBouy.gameObject.SetActive(true);
+            duckManager.HeadBuoy.buoyancyStrength = headBuoyStartStrength;
+            duckManager.HeadBuoy.gameObject.SetActive(true);
         }
 
         
@@ -102,7 +102,7 @@ public class PropellerDuck : MonoBehaviour
     private IEnumerator DisableHeadWithDelay()
     {
         yield return new WaitForSeconds(1.5f);
-        duckManager.HeadBouy.gameObject.SetActive(false);
+        duckManager.HeadBuoy.gameObject.SetActive(false);
     }
 
     private IEnumerator DisableBuoyanciesWithDelay()

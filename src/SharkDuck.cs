@@ -13,9 +13,9 @@ public class SharkDuck : TimedItem
     {
         dm = GetComponent<DuckManager>();
 
-        // The head's resting strength is read once here, so HeadBouy must be assigned before
+        // The head's resting strength is read once here, so HeadBuoy must be assigned before
         // Start.
-        headStrength = dm.HeadBouy.buoyancyStrength;
+        headStrength = dm.HeadBuoy.buoyancyStrength;
         
         ResetTimer();
     }
@@ -29,12 +29,12 @@ public class SharkDuck : TimedItem
         if (isUnderwater)
         {
             // Underwater the body buoyancies are off, and the head stays active at strength 3.
-            dm.HeadBouy.gameObject.SetActive(true);
-            dm.HeadBouy.buoyancyStrength = 3f;            
+            dm.HeadBuoy.gameObject.SetActive(true);
+            dm.HeadBuoy.buoyancyStrength = 3f;            
         }
         else
         {            
-            dm.HeadBouy.buoyancyStrength = headStrength;
+            dm.HeadBuoy.buoyancyStrength = headStrength;
         }
     }
 }

@@ -17,7 +17,7 @@ public class DuckEventTests : EngineTest
     static bool Up(GameObject d, int child) => d.transform.GetChild(child).gameObject.activeSelf;
     static T G<T>(GameObject g) => g.GetComponent<T>();
     static DuckManager M(GameObject d) => d.GetComponent<DuckManager>();
-    static float Head(GameObject d) => M(d).HeadBouy.buoyancyStrength;
+    static float Head(GameObject d) => M(d).HeadBuoy.buoyancyStrength;
     static Vector3 Force(Component c) => c.GetComponent<ConstantForce>().relativeForce;
     static Vector3 X(float x, float y = 0) => new Vector3(x, y, 0);
     static Vector2 R(float t) => new Vector2(t, t);

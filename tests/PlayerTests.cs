@@ -48,14 +48,14 @@ public class PlayerTests : EngineTest
         Assert.Equal(0, gm.CurrentDuck); // a click outside selection mode only quacks
 
         Click(1);
-        Assert.True(gm.DusckSelectionMode);
+        Assert.True(gm.DuckSelectionMode);
         Assert.True(s.HighlightObject.activeSelf);
         Assert.False(look.enabled);
         Click();
         Assert.True(clicked);
         Assert.Equal(1, gm.CurrentDuck);
         Assert.Equal(0, View(s));
-        Assert.False(gm.DusckSelectionMode);
+        Assert.False(gm.DuckSelectionMode);
         Assert.False(s.HighlightObject.activeSelf);
         Assert.True(look.enabled);
 
@@ -70,11 +70,11 @@ public class PlayerTests : EngineTest
         Click();
         Assert.Equal(2, View(s));
         Assert.True(gm.OnSunChair);
-        Assert.False(gm.DusckSelectionMode);
+        Assert.False(gm.DuckSelectionMode);
 
         Click(1);
         Click(1); // a second right click leaves selection mode
-        Assert.False(gm.DusckSelectionMode);
+        Assert.False(gm.DuckSelectionMode);
         Assert.False(s.HighlightObject.activeSelf);
     }
 
@@ -139,7 +139,7 @@ public class PlayerTests : EngineTest
         var look = s.Rig.GetComponent<SmoothMouseLook>();
         Click(1);
         EngineHost.Run(31f);
-        Assert.False(s.General.DusckSelectionMode);
+        Assert.False(s.General.DuckSelectionMode);
         Assert.True(look.enabled);
         Assert.True(look.AutoCameraEnabled);
 
@@ -349,12 +349,12 @@ public class PlayerTests : EngineTest
 
         duck.Sink();
         Assert.True(duck.IsNoAction);
-        Assert.Equal(1f, duck.HeadBouy.buoyancyStrength);
+        Assert.Equal(1f, duck.HeadBuoy.buoyancyStrength);
         for (int i = 0; i < 4; i++) Assert.False(duck.Buoyancies[i].activeSelf);
         EngineHost.Run(2f);
-        Assert.True(duck.HeadBouy.gameObject.activeSelf);
+        Assert.True(duck.HeadBuoy.gameObject.activeSelf);
         EngineHost.Run(1f);
-        Assert.False(duck.HeadBouy.gameObject.activeSelf);
+        Assert.False(duck.HeadBuoy.gameObject.activeSelf);
     }
 
     [Fact]
