@@ -918,7 +918,7 @@ public class GeneralManager : MonoBehaviour
             // The interval grows by 10 s per spawn until the accumulator reaches 400. Starting
             // from 0 that gives 130 s, then 140 s, up to 120 + 400 = 520 s.
             if (save.spawnAccumulator < maxSpawnAccumulator)
-                save.spawnAccumulator += 10f;
+                save.spawnAccumulator += spawnIncremental;
 
             // Any time past the threshold is dropped, not carried over.
             spawnCounter = 0f;

@@ -107,9 +107,8 @@ public class InventoryManager : MonoBehaviour
         {
             DucksFile ducks = Saves.instance.GetDucks();
             
-            // The saved list is rebuilt from inventoryItems in order. This relies on GetDucks
-            // returning the same object as ducks.
-            Saves.instance.GetDucks().inventory.Clear();
+            // The saved list is rebuilt from inventoryItems in order.
+            ducks.inventory.Clear();
 
             for (int i = 0; i < inventoryItems.Count; i++)
             {

@@ -60,7 +60,7 @@ public class ScrollRectAutoScroll : MonoBehaviour
       
                 int maxIndex = (selectables.Count - 1) / numColumns;
                 // A single row gives 0, which avoids dividing by zero.
-                float value = maxIndex > 0 ? (float)selectedIndex / (float)maxIndex : 0f;
+                float value = maxIndex > 0 ? (float)selectedIndex / maxIndex : 0f;
       
                 // A normalized position of 1 is the top, so row 0 scrolls to the top.
                 ScrollRectComponent.verticalNormalizedPosition = 1 - value;

@@ -324,7 +324,7 @@ public class Snowplow : MonoBehaviour
     private bool DucksInZone1()
     {
         Collider[] cols = Physics.OverlapSphere(POIs[(int)SnowPlowPOI.Zone1Point].position, zone1DetectionRadius,
-            (int)duckLayer);
+            duckLayer);
         foreach (var col in cols)
         {
             DuckManager dm = col.GetComponent<DuckManager>();

@@ -84,8 +84,7 @@ public class StageManager : MonoBehaviour
     }
     internal void SetNextStage(int stageIndex)
     {
-        string stage = stages[stageIndex].GetID();
-        stageToLoad = stage;
+        stageToLoad = stages[stageIndex].GetID();
     }
 
     public Stage GetStage(string stageID)
