@@ -8,7 +8,7 @@ using static PoolScene;
 using static Xunit.Assert;
 using A = AchievementType;
 
-// Duck behaviours (jobs 15-31), on ducks built as their prefabs are and dropped in the pool scene.
+// Duck behaviours, on ducks built as their prefabs are and dropped in the pool scene.
 public class DuckBehaviourTests : EngineTest
 {
     readonly PoolScene s;
@@ -244,7 +244,7 @@ public class DuckBehaviourTests : EngineTest
     }
 
     [Fact]
-    public void IcedDuckMeltsInHotWaterAndFalls() // with job 54's hot water trigger
+    public void IcedDuckMeltsInHotWaterAndFalls() // with the hot water trigger
     {
         var i = D<IcedDuck>(20); var ice = N<SkinnedMeshRenderer>(i);
         var buoy = i.GetComponentInChildren<Suimono.Core.fx_buoyancy>(true);

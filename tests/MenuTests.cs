@@ -217,7 +217,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void ScreenshotOnPShowsGhosts() // jobs 73 and 27
+    public void ScreenshotOnPShowsGhosts()
     {
         string home = Environment.GetEnvironmentVariable("HOME"); Environment.SetEnvironmentVariable("HOME", DataPath); // photos go to its Pictures
         Directory.CreateDirectory(Path.Combine(DataPath, "Pictures"));

@@ -319,7 +319,7 @@ public class PlayerTests : EngineTest
         Assert.Equal(Vector3.zero, pushed.GetComponent<ConstantForce>().relativeForce);
         EngineHost.Run(0.2f);
         Assert.NotEqual(Vector3.zero, pushed.GetComponent<ConstantForce>().relativeForce);
-        lifted.GetComponent<ConstantForce>().relativeForce = Vector3.up; // a behaviour's own force meanwhile, as the UFO's lift (job 39)
+        lifted.GetComponent<ConstantForce>().relativeForce = Vector3.up; // a behaviour's own force meanwhile, as the UFO's lift
         EngineHost.Run(2f);
         Assert.Equal((Vector3.zero, Vector3.up), (pushed.GetComponent<ConstantForce>().relativeForce, lifted.GetComponent<ConstantForce>().relativeForce));
 

@@ -109,7 +109,7 @@ public class PoolEnvironmentTests : EngineTest
     }
 
     [Fact]
-    public void UfoComesAtNightFliesOverTheDuckRobsItAndLeaves() // jobs 48 and 39
+    public void UfoComesAtNightFliesOverTheDuckRobsItAndLeaves()
     {
         PoolScene s = Pool();
         var fade = new Material("Fade");
@@ -199,7 +199,7 @@ public class PoolEnvironmentTests : EngineTest
     }
 
     [Fact]
-    public void FlamingoDriftsUntilPiercedThenSinksAndIsRemoved() // jobs 52 and 40
+    public void FlamingoDriftsUntilPiercedThenSinksAndIsRemoved()
     {
         Pool();
         GameObject bird = Node("Flamingo", null, typeof(Animator), typeof(AudioSource), typeof(BoxCollider), typeof(FlamingoManager));
@@ -295,7 +295,7 @@ public class PoolEnvironmentTests : EngineTest
     }
 
     [Fact]
-    public void SoundTriggerAnswersDucksOnly() // job 54; its hot water trigger: DuckBehaviourTests' iced duck
+    public void SoundTriggerAnswersDucksOnly() // the hot water trigger: DuckBehaviourTests' iced duck
     {
         Pool();
         GameObject sound = Body("Bell", "Untagged", true, typeof(AudioSource), typeof(SoundTrigger));

@@ -11,7 +11,7 @@ using static AchievementsManager;
 using A = AchievementType;
 using static Xunit.Assert;
 
-// Jobs 56-66: winter stage, bunker, inventory, clickables, wired on the pool scene.
+// Winter stage, bunker, inventory, clickables, wired on the pool scene.
 public class WinterAndBunkerTests : EngineTest
 {
     static readonly Type Box = typeof(BoxCollider), An = typeof(Animator), Au = typeof(AudioSource);
