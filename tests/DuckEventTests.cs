@@ -5,7 +5,7 @@ using static Xunit.Assert;
 using static UnityEngine.EngineHost;
 using P = PoolScene;
 
-// Duck behaviours 32-47 on ducks of the pool scene wired as their prefabs, left to the player loop.
+// Duck behaviours on ducks of the pool scene wired as their prefabs, left to the player loop.
 public class DuckEventTests : EngineTest
 {
     public class Crash : MonoBehaviour, ICrashable { public int N; public void OnCrash() => N++; }
